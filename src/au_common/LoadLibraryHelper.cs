@@ -1,0 +1,84 @@
+using appupdater.utility;
+using System;
+using System.Runtime.InteropServices;
+using System.Reflection;
+
+namespace au_common
+{
+    public class LoadLibraryHelper
+    {
+        private delegate void IsRequirementMetInvoker(string xmlMessageOut);
+
+        [DllImport("kernel32", SetLastError = true)]
+        static extern IntPtr LoadLibrary(string lpLibFileName);
+
+        [DllImport("kernel32", SetLastError = true)]
+        static extern bool FreeLibrary(IntPtr hLibModule);
+
+        [DllImport("kernel32", SetLastError = true, CharSet=CharSet.Ansi)]
+        static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);
+
+        /// <summary>
+        /// xmlMessageOut is a by-value string parameter, so the assignment inside never reaches the
+        /// caller. The library is always freed after the call, whether or not the export was found.
+        /// </summary>
+        public static void CheckRequirementNative(string dllPath, string functionName, string xmlMessageOut)
+        {
+            IntPtr hModuleInstance = LoadLibrary(dllPath);
+            if (hModuleInstance != IntPtr.Zero)
+            {
+                IntPtr intPtr = GetProcAddress(hModuleInstance, functionName);
+                if (intPtr != IntPtr.Zero)
+                {
+                    // The export must match the delegate: one ANSI string in, no return value.
+                    IsRequirementMetInvoker method = (IsRequirementMetInvoker)Marshal.GetDelegateForFunctionPointer(intPtr, typeof(IsRequirementMetInvoker));
+
+                    if (method != null)
+                    {
+                        string message = "";
+                        method(message);
+                        xmlMessageOut = message;
+                    }
+                }
+
+                FreeLibrary(hModuleInstance);
+            }
+        }
+
+        /// <summary>
+        /// Loads the assembly and calls a public static method on "&lt;assembly
+        /// name&gt;.&lt;className&gt;" with (xmlMessageIn, out string). Any failure is logged and
+        /// leaves xmlMessageOut empty.
+        /// </summary>
+        public static void CheckRequirementManaged(string dllPath, string className, string functionName, string xmlMessageIn, ref string xmlMessageOut)
+        {
+            xmlMessageOut = "";
+
+            try
+            {
+                Logger.Instance.Info("Check rule for managed dll = " + dllPath);
+
+                Assembly asm = Assembly.LoadFrom(dllPath);
+                string internalClassName = asm.GetName().Name + "." + className;
+                // A missing type makes GetType return null; the NullReferenceException that
+                // follows is caught below and logged.
+                MethodInfo mi = asm.GetType(internalClassName).GetMethod(functionName);
+                object[] args = new object[] { xmlMessageIn, null };
+
+                mi.Invoke(null, args);
+
+                // Invoke writes out and ref parameters back into the args array, so the result is
+                // read from slot 1.
+                xmlMessageOut = args[1] as string;
+
+                Logger.Instance.Info("Results for: " + dllPath + ", class name = " + className + "function = " + functionName + ", xml = " + xmlMessageOut);
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Error(ex.Message);
+                string error = "Dll Path = " + dllPath + ", Class Name = " + className + ", Function Name = " + functionName + ", XML Msg In = " + xmlMessageIn;
+                Logger.Instance.Error(error);
+            }
+        }
+    }
+}
