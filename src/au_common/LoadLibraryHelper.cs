@@ -2,6 +2,7 @@ using appupdater.utility;
 using System;
 using System.Runtime.InteropServices;
 using System.Reflection;
+using appupdatercore.utility;
 
 namespace au_common
 {

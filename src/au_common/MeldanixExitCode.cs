@@ -49,6 +49,14 @@ namespace au_common
         /// Zero is a normal outcome here, not an error.
         /// </summary>
         UpdateNotFound = 0, 
-        UpdateFound = 1
+        UpdateFound = 1,
+        InvalidSettingsSchema = -31,
+        InvalidModeOrBuildId = InvalidBuildId,
+        InternetInactive = NoInternet,
+        DllFailure = DownloadException,
+        MasterRecordDataBadSignature = InvalidMasterSignature,
+        EmptyPatchData = InvalidDownloadPatch,
+        UpdateDataBadSignature = InvalidApplicationSpecificSignature,
+        UpdateRecordParsenFaild = InvalidApplicationRecord
     }
 }

@@ -1,10 +1,11 @@
 using System;
 using System.Text;
 using appupdater.utility;
+using appupdatercore.utility;
 
-namespace appupdater.common
+namespace appupdatercore.common
 {
-    public class FormatStringHelper
+    public static class FormatStringHelper
     {
         public static String ExtractStringArray(String[] array)
         {
@@ -17,12 +18,20 @@ namespace appupdater.common
             return sb.ToString();
         }
 
+        /// <summary>
+        /// Joins the array with the separator between items, e.g. {"a","b"} and " " give "a b".
+        /// </summary>
+        public static String ExtractStringArray(String[] array, String separator)
+        {
+            return String.Join(separator, array);
+        }
+
         public static string ReturnStrippedVersionNumber(string p)
         {
             return p;
         }
 
-        public static String FormatKBorMB(Int64 p)
+        public static String FormatKBorMB(this Int64 p)
         {
             String kb = P5PManager.Instance.Value("kb");
             String mb = P5PManager.Instance.Value("mb");

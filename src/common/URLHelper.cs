@@ -1,8 +1,9 @@
 using System;
 using appupdater.utility;
 using appupdater.Properties;
+using appupdatercore.utility;
 
-namespace appupdater.common
+namespace appupdatercore.common
 {
     class URLHelper
     {

@@ -5,6 +5,7 @@ using System.Threading;
 using appupdater.utility;
 using System.IO;
 using System.Runtime.CompilerServices;
+using appupdatercore.utility;
 
 
 namespace appupdater.controllers

@@ -9,6 +9,8 @@ using System.IO.Compression;
 using appupdater.utility;
 using appupdater.common;
 using au_common;
+using appupdatercore.utility;
+using appupdatercore.controllers;
 
 namespace appupdater.controllers
 {
@@ -47,7 +49,7 @@ namespace appupdater.controllers
             get
             {
                 // always check for updates interactively when -prompt switch is given
-                if (AppController.Instance.CommandLineManager.HasGivenOption("prompt"))
+                if (ApplicationController.Instance.CommandLineManager.HasGivenOption("prompt"))
                     return false;
 
                 return m_bIsCommandLine;
@@ -173,6 +175,10 @@ namespace appupdater.controllers
             catch (System.Exception ex)
             {
                 Logger.Instance.Error("URL: " + url + ", DownloadSmallFiles exception thrown: " + ex.Message + ex.StackTrace);
+                WebException webException = ex as WebException;
+                if (null != webException && webException.Response is HttpWebResponse
+                    && HttpStatusCode.ProxyAuthenticationRequired == ((HttpWebResponse)webException.Response).StatusCode)
+                    ProxyAuthenticationRequired = true;
                 // Null marks a failure, distinct from an empty string, which means the request
                 // succeeded with no body; callers rely on this to choose DllFailure or
                 // EmptyMasterRecord.
@@ -291,7 +297,7 @@ namespace appupdater.controllers
                     return (Int32)ApplyServerRulesToUpdate(ad);
                 }
             }
-            return (int)MeldanixExitCode.UpdateFound;
+            return (int)MeldanixExitCode.UpdateNotFound;
 
         }
         /// <summary>
@@ -443,6 +449,11 @@ namespace appupdater.controllers
             PatchManager.LoadBillboardMaster(billboardData, ref bm);
             return bm;
         }
+        /// <summary>
+        /// Set when a request was answered 407 (Proxy Authentication Required).
+        /// </summary>
+        public bool ProxyAuthenticationRequired { get; set; }
+
         public UIBuildIDManager UIBuildManager
         {
             get
@@ -465,7 +476,7 @@ namespace appupdater.controllers
     public class UIBuildIDStatusData
     {
         // track download states for each build ID update
-        public enum DownloadStates { None = 0, DownloadComplete, DownloadFailed } ;
+        public enum DownloadStates { None = 0, DownloadComplete, DownloadFailed, Waiting } ;
 
         public UIBuildIDStatusData() { }
 
@@ -554,23 +565,23 @@ namespace appupdater.controllers
 
             // Only the first of r, d, h, c is used; ipc gives an empty build ID, and with none of
             // these there is no status data.
-            if (AppController.Instance.CommandLineManager.HasGivenOption("r"))
+            if (ApplicationController.Instance.CommandLineManager.HasGivenOption("r"))
             {
-                buildID = AppController.Instance.CommandLineManager.GetGivenOptionFromString("r").Argument;
+                buildID = ApplicationController.Instance.CommandLineManager.GetGivenOptionFromString("r").Argument;
             }
-            else if (AppController.Instance.CommandLineManager.HasGivenOption("d"))
+            else if (ApplicationController.Instance.CommandLineManager.HasGivenOption("d"))
             {
-                buildID = AppController.Instance.CommandLineManager.GetGivenOptionFromString("d").Argument;
+                buildID = ApplicationController.Instance.CommandLineManager.GetGivenOptionFromString("d").Argument;
             }
-            else if (AppController.Instance.CommandLineManager.HasGivenOption("h"))
+            else if (ApplicationController.Instance.CommandLineManager.HasGivenOption("h"))
             {
-                buildID = AppController.Instance.CommandLineManager.GetGivenOptionFromString("h").Argument;
+                buildID = ApplicationController.Instance.CommandLineManager.GetGivenOptionFromString("h").Argument;
             }
-            else if (AppController.Instance.CommandLineManager.HasGivenOption("c"))
+            else if (ApplicationController.Instance.CommandLineManager.HasGivenOption("c"))
             {
-                buildID = AppController.Instance.CommandLineManager.GetGivenOptionFromString("c").Argument;
+                buildID = ApplicationController.Instance.CommandLineManager.GetGivenOptionFromString("c").Argument;
             }
-            else if (AppController.Instance.CommandLineManager.HasGivenOption("ipc"))
+            else if (ApplicationController.Instance.CommandLineManager.HasGivenOption("ipc"))
             {
                 //force passing to IPC
                 buildID = "";
@@ -579,20 +590,20 @@ namespace appupdater.controllers
             {
                 return null;
             }
-            if (AppController.Instance.CommandLineManager.HasGivenOption("name"))
+            if (ApplicationController.Instance.CommandLineManager.HasGivenOption("name"))
             {
-                appName = AppController.Instance.CommandLineManager.GetGivenOptionFromString("name").Argument;
+                appName = ApplicationController.Instance.CommandLineManager.GetGivenOptionFromString("name").Argument;
             }
-            if (AppController.Instance.CommandLineManager.HasGivenOption("path"))
+            if (ApplicationController.Instance.CommandLineManager.HasGivenOption("path"))
             {
-                appExeFilePath = AppController.Instance.CommandLineManager.GetGivenOptionFromString("path").Argument;
+                appExeFilePath = ApplicationController.Instance.CommandLineManager.GetGivenOptionFromString("path").Argument;
             }
-            if (AppController.Instance.CommandLineManager.HasGivenOption("show"))
+            if (ApplicationController.Instance.CommandLineManager.HasGivenOption("show"))
             {
                 showMainUI = "true";
             }
 
-            UIBuildIDStatusData ret = new UIBuildIDStatusData(appName, buildID, appExeFilePath, showMainUI);
+            UIBuildIDStatusData ret = new appupdatercore.models.BuildIdentifier(appName, buildID, appExeFilePath);
             return ret;
         }
         public bool IsUrlAvailable

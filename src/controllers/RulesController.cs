@@ -2,6 +2,7 @@ using System;
 using appupdater.utility;
 using System.IO;
 using System.Security.Cryptography;
+using appupdatercore.utility;
 
 namespace appupdater.controllers
 {
@@ -41,7 +42,7 @@ namespace appupdater.controllers
 
             if (m_RuleMaster == null)
             {
-                rc = DownloadController.Instance.DownloadRules(ad, out m_RuleMaster);
+                rc = DownloadController.Instance.DownloadRules(ad, ref m_RuleMaster);
             }
 
 
@@ -112,7 +113,7 @@ namespace appupdater.controllers
                 String xmlOut = ""; 
 
                 au_common.LoadLibraryHelper.CheckRequirementManaged(dllFile,
-                    ri.class_name, method, ri.xml_message_in, out xmlOut);
+                    ri.class_name, method, ri.xml_message_in, ref xmlOut);
 
                 au_common.XmlData xd = au_common.XmlMessage.Deserialize(xmlOut);
                 

@@ -1,3 +1,4 @@
+using appupdatercore.utility;
 namespace appupdater.controllers
 {
 	using System;

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using appupdater.utility;
 using au_common;
 using appupdater.controllers;
+using appupdatercore.utility;
+using appupdatercore.controllers;
 
 namespace appupdater.remoting
 {
@@ -172,14 +174,14 @@ namespace appupdater.remoting
 		public void Quit()
 		{
 			Logger.Instance.Info("Quit");
-			AppController.Instance.ExitApplication((int)m_exitCode);
+			ApplicationController.Instance.ExitApplication((int)m_exitCode);
 		}
 
 		void t_Tick(object sender, EventArgs e)
 		{
 			Logger.Instance.Info("IPC Tick");
 			m_exitTimer.Stop();
-			AppController.Instance.ExitApplication((int)m_exitCode);
+			ApplicationController.Instance.ExitApplication((int)m_exitCode);
 		}
 	}
 }

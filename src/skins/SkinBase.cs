@@ -57,8 +57,8 @@ namespace appupdater.skins
         {
             _form = form;
 
-            NormalFontFamily = appupdatercore.utility.LookAndFeelManager.FindInstalledFontFamily("skin.fonts.normal");
-            HeaderFontFamily = appupdatercore.utility.LookAndFeelManager.FindInstalledFontFamily("skin.fonts.header");
+            NormalFontFamily = LookAndFeelManager.FindInstalledFontFamily("skin.fonts.normal");
+            HeaderFontFamily = LookAndFeelManager.FindInstalledFontFamily("skin.fonts.header");
 
             if (P5IManager.Instance.ValueAsBool("use.custom.font"))
             {

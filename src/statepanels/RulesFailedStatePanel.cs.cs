@@ -208,7 +208,7 @@ namespace appupdater.statepanels
             if (string.IsNullOrEmpty(text))
                 return null;
 
-            return text.Substring(1).Split(text[0], StringSplitOptions.RemoveEmptyEntries);
+            return text.Substring(1).Split(new[] { text[0] }, StringSplitOptions.RemoveEmptyEntries);
 
         }
         /// <summary>

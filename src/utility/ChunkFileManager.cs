@@ -5,6 +5,9 @@ using appupdater.common;
 using System.Net;
 using System.IO;
 using System.Collections.Generic;
+using appupdatercore.utility;
+using appupdatercore.common;
+using appupdatercore.controllers;
 
 namespace appupdater.utility
 {
@@ -175,6 +178,7 @@ namespace appupdater.utility
                         {
                             Logger.Instance.Error("Chunk Manager failed file signature validation = " + saveFileName + ", hash = " + m_localStatusData.Signature);
                             File.Delete(saveFileName);
+                            bNormalEvent = false;
                             // Retry the download again by resetting the watcher
                             m_timerFileSizeWatcher.Start();
                         }
@@ -203,7 +207,7 @@ namespace appupdater.utility
         // Archives files if there is an archive command line option
         private void ArchiveFiles(string saveFileName)
         {
-            if (AppController.Instance.CommandLineManager.HasGivenOption("archive"))
+            if (ApplicationController.Instance.CommandLineManager.HasGivenOption("archive"))
             {
                 ProcessLauncherManager.ArchiveFileNames(saveFileName);
             }

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Text;
 
 using appupdater.controllers;
+using appupdater.utility;
+using appupdatercore.controllers;
 
-namespace appupdater.utility
+namespace appupdatercore.utility
 {
     /// <summary>
     /// Keeps two lists: the options the updater accepts, and clones of the ones given on this
@@ -15,9 +17,11 @@ namespace appupdater.utility
         private readonly List<CommandLineOption> OptionsSpecification = new List<CommandLineOption>();
         private readonly List<CommandLineOption> OptionsGiven = new List<CommandLineOption>();
 
+        /// <summary>
+        /// Starts with no options; CommandLineHelper.InitCommandLineManager fills the specification.
+        /// </summary>
         public CommandLineManager()
         {
-            InitCommandLineManager();
         }
 
         /// <summary>
@@ -48,7 +52,7 @@ namespace appupdater.utility
             if (!foundGiven)
             {
                 Logger.Instance.Error("The given command line option " + optionString + " is not in the specifications.");
-                AppController.Instance.ExitApplication(-13);
+                ApplicationController.Instance.ExitApplication(-13);
             }
 
             return null;
@@ -335,7 +339,7 @@ namespace appupdater.utility
         /// and x, so at most one action runs. x takes an optional argument and is left out of the
         /// help.
         /// </summary>
-        private void InitCommandLineManager()
+        internal void InitCommandLineManager()
         {
             CommandLineOption o = new CommandLineOption("c", "check", "Checks if an update is available by using the passed build ID.")
             {

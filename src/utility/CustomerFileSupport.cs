@@ -6,8 +6,9 @@ using appupdater.Win32;
 using System.IO;
 using appupdater.Properties;
 using au_common;
+using appupdater.utility;
 
-namespace appupdater.utility
+namespace appupdatercore.utility
 {
     /// <summary>
     /// Static helpers that locate the parent application and read its overrides, settings, string
@@ -220,6 +221,18 @@ namespace appupdater.utility
             customer = customer.Trim();
             variant = variant.Trim();
             lang = lang.Trim();
+        }
+
+        /// <summary>
+        /// True when the UI language is written right to left (Arabic, Hebrew, Persian, Urdu).
+        /// </summary>
+        public static bool IsRTLLanguage
+        {
+            get
+            {
+                string lang = GetLanguage(Settings.Default.MyLanguage, false) ?? "";
+                return Array.IndexOf(new[] { "ar", "he", "fa", "ur" }, lang.Split('-', '_')[0].ToLower()) >= 0;
+            }
         }
 
         /// <summary>

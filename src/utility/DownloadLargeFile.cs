@@ -5,6 +5,8 @@ using System.Threading;
 using System.IO;
 
 using appupdater.common;
+using appupdatercore.utility;
+using appupdatercore.common;
 
 namespace appupdater.utility
 {

@@ -2,6 +2,7 @@ using appupdater.controllers;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using appupdatercore.utility;
 
 namespace appupdater.utility
 {

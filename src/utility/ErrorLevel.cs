@@ -1,6 +1,5 @@
 using appupdater;
 using Ionic.Zip;
-using appupdater.enums;
 using System.Windows.Forms;
 
 namespace appupdater.utility {

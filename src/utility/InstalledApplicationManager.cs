@@ -1,7 +1,6 @@
 using System.IO;
 using System;
 using appupdater.utility;
-using appupdater.models;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 

@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using appupdater.utility;
 
-namespace appupdater.utility
+namespace appupdatercore.utility
 {
     /// <summary>
     /// Singleton logger. Callers only enqueue messages; one background thread writes them to a temp
@@ -23,7 +24,7 @@ namespace appupdater.utility
 
             // The 12-hour "hh" format without an AM/PM marker gives the same name to runs twelve
             // hours apart; append mode then adds to the older file.
-            file = new StreamWriter(tempDir + @"\appupdater." + DateTime.Now.ToString("yyyy-MM-dd hh-mm-ss-ffff"), true);
+            file = new StreamWriter(tempDir + @"\" + LogName + "." + DateTime.Now.ToString("yyyy-MM-dd hh-mm-ss-ffff"), true);
 
             // The semaphore counts queued messages. Its maximum of 1000 makes Release throw when
             // more than 1000 messages are waiting to be written.
@@ -161,6 +162,11 @@ namespace appupdater.utility
         /// Double-checked locking on a volatile field, so the log level is read and the file opened
         /// only once.
         /// </summary>
+        /// <summary>
+        /// Names the log file; set before the first Instance call.
+        /// </summary>
+        public static string LogName { get; set; } = "appupdater";
+
         public static Logger Instance
         {
             get

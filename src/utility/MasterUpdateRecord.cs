@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using appupdater.controllers;
 using System.Windows.Forms;
+using appupdatercore.utility;
 
 namespace appupdater.utility
 {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using appupdater.utility;
+using Properties = appupdater.Properties;
 
-namespace appupdater.utility {
+namespace appupdatercore.utility {
 
     internal class P5IManager {
         private static object syncRoot = new Object();
@@ -41,6 +43,14 @@ namespace appupdater.utility {
             } catch (Exception) {
                 return key;
             }
+        }
+
+        /// <summary>
+        /// True only for a value that reads "true", in any case.
+        /// </summary>
+        public bool ValueAsBool(String key) {
+            bool result;
+            return Boolean.TryParse(Value(key), out result) && result;
         }
 
         public static P5IManager Instance {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using appupdater.utility;
+using Properties = appupdater.Properties;
 
-namespace appupdater.utility {
+namespace appupdatercore.utility {
 
     internal class P5PManager {
         private static object syncRoot = new Object();

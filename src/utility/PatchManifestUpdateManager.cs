@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using au_common;
+using appupdatercore.utility;
 
 namespace appupdater.utility
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Diagnostics;
 using appupdater.Properties;
 using appupdater.controllers;
+using appupdatercore.utility;
 
 namespace appupdater.utility
 {
@@ -29,10 +30,8 @@ namespace appupdater.utility
                 return false;
             }
 
-            //close all painted windows.
-            AppController.Instance.MainForm.HideAll();
-            // Uses the default shell launch; the main form is hidden while the installer runs and
-            // shown again afterwards.
+            // Uses the default shell launch; the main form hides itself for the install
+            // (SetViewState(InstallingUpdates)) and shows again in the next state.
             ProcessStartInfo startInfo = new ProcessStartInfo(exePath);
             Process proc = new Process();
             proc.StartInfo = startInfo;
@@ -63,8 +62,7 @@ namespace appupdater.utility
             {
                 //this is the real error of when the executable has launched more or less (Ie from java) but doesnt return a value
             }
-            
-            AppController.Instance.MainForm.MakeVisible();
+
             if (sleepInMilliSeconds > 0)
             {
                 System.Threading.Thread.Sleep(sleepInMilliSeconds);

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using appupdater.Properties;
+using appupdater.utility;
 
-namespace appupdater.utility
+namespace appupdatercore.utility
 {
     /// <summary>
     /// Loads layered settings and strings for the configured customer, variant and language.

@@ -1,6 +1,7 @@
 using System;
 using appupdater.Win32;
 using appupdater.utility;
+using appupdatercore.utility;
 
 namespace appupdater.rules.requirement
 {

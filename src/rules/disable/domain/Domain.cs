@@ -1,5 +1,6 @@
 using System;
 using appupdater.utility;
+using appupdatercore.utility;
 
 namespace appupdater.rules.disable.domain
 {

@@ -1,0 +1,43 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace appupdater.Tests
+{
+    public class ProgramTests
+    {
+        /// <summary>
+        /// Runs the built updater as its users do and returns its exit code.
+        /// </summary>
+        internal static int RunUpdater(string arguments, int timeoutMs = 60000)
+        {
+            string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "appupdater.exe");
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                WorkingDirectory = Path.GetDirectoryName(exe)
+            };
+            using (Process process = Process.Start(start))
+            {
+                if (!process.WaitForExit(timeoutMs))
+                {
+                    process.Kill();
+                    return int.MinValue;
+                }
+                return process.ExitCode;
+            }
+        }
+
+        [Fact]
+        public void UnknownOptionEndsTheRunWithInvalidCommandType()
+        {
+            Assert.Equal(-13, (sbyte)RunUpdater("-bogus"));
+        }
+
+        [Fact]
+        public void IncompatibleOptionsEndTheRunWithIncompatibleCommands()
+        {
+            Assert.Equal(-14, (sbyte)RunUpdater("-c a -d b"));
+        }
+    }
+}
