@@ -22,8 +22,8 @@ namespace appupdater.utility
         /// <param name="buildID">build id written to the log</param>
         public static bool LaunchProcess(string exePath, bool bWaitForExit, int sleepInMilliSeconds, string buildID)
         {
-            // Only a failure to start or wait counts as failure; the installer's exit code is
-            // never checked.
+            // A failure to start or wait, or a non-zero exit code of a waited installer, counts as
+            // failure.
             bool bSuccessfulInstall = true;    
             if (string.IsNullOrEmpty(exePath))
             {
@@ -57,6 +57,8 @@ namespace appupdater.utility
                 // wrapped in its own try.
                 Logger.Instance.Error("Launching the installer has returned the error code: "
                     + proc.ExitCode.ToString());
+                if (bWaitForExit && 0 != proc.ExitCode)
+                    bSuccessfulInstall = false;
             }
             catch (Exception)
             {
@@ -109,7 +111,7 @@ namespace appupdater.utility
             startInfo.UseShellExecute = false;
             startInfo.CreateNoWindow = true;
             // Relative names are resolved against path, so path must end with a separator.
-            startInfo.WorkingDirectory = path;
+            startInfo.WorkingDirectory = path.Replace('\\', Path.DirectorySeparatorChar);
             Process proc = new Process();
             proc.StartInfo = startInfo;
             proc.EnableRaisingEvents = true;
@@ -153,7 +155,7 @@ namespace appupdater.utility
                             + destinationDir.TrimEnd('\\') + "\"";
             startInfo.UseShellExecute = false;
             startInfo.CreateNoWindow = true;
-            startInfo.WorkingDirectory = fi.DirectoryName;
+            startInfo.WorkingDirectory = fi.DirectoryName.Replace('\\', Path.DirectorySeparatorChar);
             Process proc = new Process();
             proc.StartInfo = startInfo;
             proc.EnableRaisingEvents = true;

@@ -139,7 +139,6 @@ namespace appupdatercore.controllers
                 manager.CancelDownloadFileAsync(false);
             if (null != _form)
                 _form.TrayIconVisbile = false;
-            _applicationDownloadMutex.UnLock();
             Logger.Instance.ShutDown();
             Environment.Exit(exitCode);
         }
@@ -202,9 +201,12 @@ namespace appupdatercore.controllers
                     LaunchInstall();
                     return;
                 case ApplicationStates.WindowsUpdateIssue:
-                    if (LaunchWindowsUpdate && (accept || !accept))
+                    // Either button ends the run; the skin sets LaunchWindowsUpdate for the one
+                    // that means "update".
+                    if (LaunchWindowsUpdate)
                         StartWindowsUpdate();
-                    break;
+                    ExitApplication(_exitCode);
+                    return;
                 case ApplicationStates.InstallationComplete:
                     _exitCode = InstallationSuccess ? (int)MeldanixExitCode.UpdateNotFound : (int)MeldanixExitCode.UpdateFound;
                     break;
