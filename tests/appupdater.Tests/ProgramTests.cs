@@ -9,7 +9,7 @@ namespace appupdater.Tests
         /// <summary>
         /// Runs the built updater as its users do and returns its exit code.
         /// </summary>
-        internal static int RunUpdater(string arguments, int timeoutMs = 60000)
+        internal static int RunUpdater(string arguments, int timeoutMs = 60000, UpdateServerFixture server = null)
         {
             string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "appupdater.exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
@@ -17,6 +17,13 @@ namespace appupdater.Tests
                 UseShellExecute = false,
                 WorkingDirectory = Path.GetDirectoryName(exe)
             };
+            if (null != server)
+            {
+                // Registry, installs and downloads of this run stay in the fixture's folder.
+                start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(server.Root, "registry");
+                start.EnvironmentVariables["APPUPDATER_SAMPLE_HOME"] = Path.Combine(server.Root, "home");
+                start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(server.Root, "config");
+            }
             using (Process process = Process.Start(start))
             {
                 if (!process.WaitForExit(timeoutMs))
