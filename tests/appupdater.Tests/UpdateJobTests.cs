@@ -55,8 +55,24 @@ namespace appupdater.Tests
         [Fact]
         public void AutomatedUpdateDownloadsAndInstallsWithoutAClick()
         {
-            Assert.Equal(0, ProgramTests.RunUpdater("-d pmx-tools-200 -n Tools -p none -auto", 120000, _server));
+            Assert.Equal(0, ProgramTests.RunUpdater("-d pmx-tools-200 -n Tools -p none -auto -archive", 120000, _server));
             Assert.True(File.Exists(Path.Combine(_server.Root, "home", "pmx-tools-210", "InstalledApplicationRecord.xml")));
+            Assert.Equal(File.ReadAllBytes(_server.Www("installers/setup-pmx-tools-210.exe")),
+                         File.ReadAllBytes(Path.Combine(_server.Root, "config", "Update", "Archive", "setup-pmx-tools-210.exe", "setup-pmx-tools-210.exe")));
+        }
+
+        [Fact]
+        public void FailingInstallerEndsWithTheUpdateStillPending()
+        {
+            System.Environment.SetEnvironmentVariable("SAMPLE_INSTALLER_FAIL", "1");
+            try
+            {
+                Assert.Equal(1, ProgramTests.RunUpdater("-d pmx-game-100 -n Game -p none -auto", 120000, _server));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("SAMPLE_INSTALLER_FAIL", null);
+            }
         }
     }
 
