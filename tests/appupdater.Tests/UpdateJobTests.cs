@@ -53,6 +53,20 @@ namespace appupdater.Tests
         }
 
         [Fact]
+        public void RuleZipWithAWrongHashIsRefusedUnrun()
+        {
+            File.AppendAllText(_server.Www("rules/pmx-game-100-rule1.zip"), "x");
+            try
+            {
+                Assert.Equal(-18, (sbyte)ProgramTests.RunUpdater("-c pmx-game-100", server: _server));
+            }
+            finally
+            {
+                _server.Generate();
+            }
+        }
+
+        [Fact]
         public void AutomatedUpdateDownloadsAndInstallsWithoutAClick()
         {
             Assert.Equal(0, ProgramTests.RunUpdater("-d pmx-tools-200 -n Tools -p none -auto -archive", 120000, _server));
