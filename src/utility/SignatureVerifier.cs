@@ -1,10 +1,10 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 using appupdater.common;
+using appupdater.controllers;
 using appupdatercore.utility;
 
 namespace appupdater.utility
@@ -84,13 +84,8 @@ namespace appupdater.utility
         /// </summary>
         private static string PublicKey()
         {
-            if (null == publicKey)
-            {
-                using (WebClient client = new WebClient())
-                {
-                    publicKey = client.DownloadString(P5IManager.Instance.Value(AppConstants.URL_PUBLIC_KEY));
-                }
-            }
+            if (string.IsNullOrEmpty(publicKey))
+                publicKey = DownloadController.Instance.DownloadSmallFiles(P5IManager.Instance.Value(AppConstants.URL_PUBLIC_KEY));
             return publicKey;
         }
     }

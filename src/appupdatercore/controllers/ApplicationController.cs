@@ -286,14 +286,14 @@ namespace appupdatercore.controllers
             DownloadController.Instance.ProxyAuthenticationRequired = false;
             if (!DownloadController.Instance.IsInternetConnectionActive())
             {
-                e.Result = DownloadController.Instance.ProxyAuthenticationRequired ? CheckResult.Proxy407 : CheckResult.NoConnection;
+                e.Result = FailedOrProxy407(CheckResult.NoConnection);
                 return;
             }
             string bRecord = DownloadMasterRecordFromInternet();
             // A null or empty download is reported as "no update found", not as an error.
             if (String.IsNullOrEmpty(bRecord))
             {
-                e.Result = DownloadController.Instance.ProxyAuthenticationRequired ? CheckResult.Proxy407 : CheckResult.NoUpdates;
+                e.Result = FailedOrProxy407(CheckResult.NoUpdates);
                 return;
             }
             MasterUpdateRecord internetURLRecord = null;
@@ -314,6 +314,14 @@ namespace appupdatercore.controllers
             }
             MatchInternetBuildIDWithInstalledBuildIDForPatchURL(internetURLRecord);
             e.Result = DownloadPatchData();
+        }
+
+        /// <summary>
+        /// A request that failed on a 407 answer shows the proxy prompt instead of its own result.
+        /// </summary>
+        private static CheckResult FailedOrProxy407(CheckResult result)
+        {
+            return DownloadController.Instance.ProxyAuthenticationRequired ? CheckResult.Proxy407 : result;
         }
 
         private void ThreadCheckForUpdates_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -394,7 +402,7 @@ namespace appupdatercore.controllers
                     if (string.IsNullOrEmpty(sPatchFile))
                     {
                         Logger.Instance.Error("Lost connectivity: " + installedBuildID.Url);
-                        return DownloadController.Instance.ProxyAuthenticationRequired ? CheckResult.Proxy407 : CheckResult.LostConnection;
+                        return FailedOrProxy407(CheckResult.LostConnection);
                     }
                     PatchManager pm = new PatchManager();
                     try
@@ -656,7 +664,8 @@ namespace appupdatercore.controllers
         {
             string sCmd = Path.Combine(Environment.SystemDirectory, "wuauclt.exe");
             string sCmdLine = "/ShowWindowsUpdate";
-            if (File.Exists(sCmd) && FileVersionInfo.GetVersionInfo(sCmd).FileMajorPart < 7 && FileVersionInfo.GetVersionInfo(sCmd).FileMajorPart > 0)
+            int majorVersion = File.Exists(sCmd) ? FileVersionInfo.GetVersionInfo(sCmd).FileMajorPart : 0;
+            if (majorVersion > 0 && majorVersion < 7)
             {
                 sCmd = Path.Combine(Environment.SystemDirectory, "wupdmgr.exe");
                 sCmdLine = "";
