@@ -3,7 +3,7 @@ namespace appupdater.remoting
     /// <summary>
     /// Contract for a separate download process, reached over .NET Remoting.
     /// </summary>
-    interface IRemoteDownload
+    public interface IRemoteDownload
     {
         //Check connection
         bool IsAlive();

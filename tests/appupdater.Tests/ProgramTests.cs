@@ -11,6 +11,19 @@ namespace appupdater.Tests
         /// </summary>
         internal static int RunUpdater(string arguments, int timeoutMs = 60000, UpdateServerFixture server = null)
         {
+            using (Process process = StartUpdater(arguments, server))
+            {
+                if (!process.WaitForExit(timeoutMs))
+                {
+                    process.Kill();
+                    return int.MinValue;
+                }
+                return process.ExitCode;
+            }
+        }
+
+        internal static Process StartUpdater(string arguments, UpdateServerFixture server = null)
+        {
             string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "appupdater.exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
             {
@@ -24,15 +37,7 @@ namespace appupdater.Tests
                 start.EnvironmentVariables["APPUPDATER_SAMPLE_HOME"] = Path.Combine(server.Root, "home");
                 start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(server.Root, "config");
             }
-            using (Process process = Process.Start(start))
-            {
-                if (!process.WaitForExit(timeoutMs))
-                {
-                    process.Kill();
-                    return int.MinValue;
-                }
-                return process.ExitCode;
-            }
+            return Process.Start(start);
         }
 
         [Fact]

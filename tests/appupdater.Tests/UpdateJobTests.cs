@@ -1,4 +1,12 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Threading;
+using appupdater.remoting;
+using appupdatercore.controllers;
 using Xunit;
 
 namespace appupdater.Tests
@@ -86,6 +94,47 @@ namespace appupdater.Tests
             finally
             {
                 System.Environment.SetEnvironmentVariable("SAMPLE_INSTALLER_FAIL", null);
+            }
+        }
+    }
+
+    public class IpcServerTests : IClassFixture<UpdateServerFixture>
+    {
+        private readonly UpdateServerFixture _server;
+
+        public IpcServerTests(UpdateServerFixture server)
+        {
+            _server = server;
+        }
+
+        [Fact]
+        public void DownloadThroughTheChannelUnpacksACheckedZipAndQuitEndsTheServer()
+        {
+            string folder = Path.Combine(_server.Root, "modules");
+            string url = "http://127.0.0.1:8731/billboards/pmx-game-100-billboard1.zip";
+            string hash;
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+                hash = BitConverter.ToString(sha.ComputeHash(File.ReadAllBytes(_server.Www("billboards/pmx-game-100-billboard1.zip")))).Replace("-", "");
+            using (Process server = ProgramTests.StartUpdater("-ipc", _server))
+            {
+                ChannelServices.RegisterChannel(new IpcClientChannel(), false);
+                var remote = (IRemoteDownload)Activator.GetObject(typeof(IRemoteDownload),
+                    "ipc://" + ApplicationController.IpcChannelName + "/" + ApplicationController.IpcObjectUri);
+                for (int i = 0; i < 50 && !server.HasExited; i++)
+                {
+                    try { if (remote.IsAlive()) break; }
+                    catch (RemotingException) { Thread.Sleep(200); }
+                }
+
+                Assert.Equal(-26, remote.Download("wrong", url, folder, "00"));
+                Assert.False(Directory.Exists(folder) && Directory.GetFiles(folder).Length > 0);
+                Assert.Equal(1, remote.Download("board", url, folder, hash));
+                Assert.True(File.Exists(Path.Combine(folder, "billboard.html")));
+                Assert.False(File.Exists(Path.Combine(folder, "board.zip")));
+
+                // The server ends inside the call, so the caller may see the connection close.
+                try { remote.Quit(); } catch (RemotingException) { }
+                Assert.True(server.WaitForExit(10000));
             }
         }
     }

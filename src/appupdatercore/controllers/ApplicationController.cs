@@ -29,7 +29,7 @@ namespace appupdatercore.controllers
         /// <summary>
         /// The IPC channel and object name other processes use with -ipc.
         /// </summary>
-        public const string IpcChannelName = "appupdater";
+        public const string IpcChannelName = "appupdater-ipc";
         public const string IpcObjectUri = "RemoteDownload";
 
         private static ApplicationController instance;
