@@ -35,7 +35,6 @@ namespace appupdater
 
       // Pass command line to Controller...
       ApplicationController.Initialize(Properties.Settings.Default, clm);
-      Logger.Instance.Debug("Appupdater launched with arguments: " + String.Join(" ", args));
       int cliParseOutput = CommandLineHelper.ParseArguments(clm, args);
       if (cliParseOutput < 0)
       {

@@ -154,6 +154,10 @@ namespace appupdater.utility
             // network error.
             if ((e.Cancelled == true) || e.Error != null || ValidateDownloadedFile() == false )
             {
+                WebException webException = e.Error as WebException;
+                if (null != webException && webException.Response is HttpWebResponse
+                    && HttpStatusCode.ProxyAuthenticationRequired == ((HttpWebResponse)webException.Response).StatusCode)
+                    controllers.DownloadController.Instance.ProxyAuthenticationRequired = true;
                 data.Canceled = true;
                 MyDownloadState = DownloadState.Damaged;
                 UpdateDownloadProgress(data);

@@ -1,5 +1,8 @@
 // Stand-in for the update server, used to run appupdater on this machine.
 // updateserver.exe [--port N] [--root DIR] [--sample DIR] [--no-generate] [--chunk-delay MS]
+//                  [--proxy PORT USER:PASSWORD]   (also a proxy in front of it that answers 407
+//                  to requests without those credentials; the server then also answers under this
+//                  machine's host name, which clients send through a proxy)
 // updateserver.exe --register | --unregister [--sample DIR]
 using System;
 using System.IO;
@@ -17,6 +20,8 @@ namespace UpdateServerStub
             string sampleDir = null;
             bool generate = true;
             string mode = "serve";
+            int proxyPort = 0;
+            string[] proxyCredentials = null;
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -35,6 +40,10 @@ namespace UpdateServerStub
                         case "--chunk-delay":
                             chunkDelay = int.Parse(args[++i]);
                             break;
+                        case "--proxy":
+                            proxyPort = int.Parse(args[++i]);
+                            proxyCredentials = args[++i].Split(new[] { ':' }, 2);
+                            break;
                         case "--no-generate":
                             generate = false;
                             break;
@@ -50,7 +59,7 @@ namespace UpdateServerStub
             catch (Exception e)
             {
                 Console.Error.WriteLine("updateserver: " + e.Message);
-                Console.Error.WriteLine("usage: updateserver.exe [--port N] [--root DIR] [--sample DIR] [--no-generate] [--chunk-delay MS]");
+                Console.Error.WriteLine("usage: updateserver.exe [--port N] [--root DIR] [--sample DIR] [--no-generate] [--chunk-delay MS] [--proxy PORT USER:PASSWORD]");
                 Console.Error.WriteLine("       updateserver.exe --register | --unregister [--sample DIR]");
                 return 2;
             }
@@ -82,10 +91,18 @@ namespace UpdateServerStub
                 StubUpdateServer.Generate(sampleDir, root, port);
                 Console.WriteLine("updateserver: generated " + root + " from " + sampleDir);
             }
+            using (StubProxy proxy = new StubProxy())
             using (StubUpdateServer server = new StubUpdateServer())
             {
+                if (proxyPort != 0)
+                {
+                    proxy.Start(proxyPort, port, proxyCredentials[0], proxyCredentials[1]);
+                    Console.WriteLine("updateserver: proxy at 127.0.0.1:" + proxyPort + " (user " + proxyCredentials[0] + ")");
+                }
                 server.ChunkDelayMs = chunkDelay;
                 server.Log = Console.Out;
+                if (proxyPort != 0)
+                    server.HostName = System.Net.Dns.GetHostName();
                 server.Start(root, port);
                 Console.WriteLine("updateserver: serving " + root + " at http://127.0.0.1:" + port + "/ (Ctrl+C to stop)");
                 ManualResetEvent stop = new ManualResetEvent(false);

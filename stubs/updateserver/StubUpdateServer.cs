@@ -21,6 +21,12 @@ namespace UpdateServerStub
         public int ChunkDelayMs { get; set; }
 
         /// <summary>
+        /// A second name to answer under, when set (with --proxy: this machine's host name, which,
+        /// unlike 127.0.0.1, a client sends through its proxy).
+        /// </summary>
+        public string HostName { get; set; }
+
+        /// <summary>
         /// Gets one line per request when set.
         /// </summary>
         public TextWriter Log { get; set; }
@@ -82,6 +88,8 @@ namespace UpdateServerStub
             m_root = Path.GetFullPath(root).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             m_listener = new HttpListener();
             m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            if (HostName != null)
+                m_listener.Prefixes.Add("http://" + HostName + ":" + port + "/");
             m_listener.Start();
             Thread thread = new Thread(Serve);
             thread.IsBackground = true;

@@ -178,7 +178,11 @@ namespace appupdatercore.controllers
                     if (!accept)
                         break;
                     UseProxyCredentialsOrDirectConnection();
-                    CheckForUpdates();
+                    // Repeats the step that met the 407: the download once it has started.
+                    if (_downloads.Count > 0)
+                        DownloadUpdates();
+                    else
+                        CheckForUpdates();
                     return;
                 case ApplicationStates.CheckingRules:
                     if (!accept)
@@ -514,6 +518,7 @@ namespace appupdatercore.controllers
         private void DownloadUpdates()
         {
             SetState(ApplicationStates.DownloadingUpdates);
+            DownloadController.Instance.ProxyAuthenticationRequired = false;
             _form.StartDownloadAnimation();
             UIBuildIDManager manager = DownloadController.Instance.UIBuildManager;
             if (0 == _downloads.Count)
@@ -565,7 +570,7 @@ namespace appupdatercore.controllers
             foreach (ChunkFileManager manager in _chunkManagers)
                 manager.CancelDownloadFileAsync(false);
             _form.StopDownloadAnimation();
-            SetState(ApplicationStates.DownloadNetworkProblem);
+            SetState(DownloadController.Instance.ProxyAuthenticationRequired ? ApplicationStates.Proxy407 : ApplicationStates.DownloadNetworkProblem);
         }
 
         private void OnDownloadsComplete()
