@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Threading;
+using appupdater.controllers;
+using appupdater.utility;
+using appupdatercore.controllers;
+using appupdatercore.models;
+using appupdatercore.utility;
+using Xunit;
+
+namespace appupdater.Tests
+{
+    /// <summary>
+    /// The chunked download of one build, driven as ApplicationController.DownloadUpdates drives it.
+    /// </summary>
+    public class DownloadTests : IClassFixture<UpdateServerFixture>
+    {
+        private readonly UpdateServerFixture _server;
+
+        public DownloadTests(UpdateServerFixture server)
+        {
+            _server = server;
+        }
+
+        [Fact]
+        public void ValidChunksOnDiskAreKeptABadOneIsFetchedAgainAndProgressEndsAtTheFileSize()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(_server.Root, "config"));
+            CommandLineManager clm = new CommandLineManager();
+            CommandLineHelper.InitCommandLineManager(clm);
+            ApplicationController.Initialize(Properties.Settings.Default, clm);
+            PatchManager pm = new PatchManager();
+            pm.LoadApplicationUpdateFromString(File.ReadAllText(_server.Www("records/pmx-tools-200.xml")));
+            Application_Data ad = pm.Find("pmx-tools-200");
+            BuildIdentifier build = new BuildIdentifier("Tools", "pmx-tools-200", "none") { Signature = ad.hash, LocalAppData = ad };
+
+            // Chunk 1 is already on disk and valid, chunk 2 is on disk but damaged.
+            string folder = DownloadController.Instance.DownloadFolderPath(ad);
+            string kept = Path.Combine(folder, "setup-pmx-tools-210.exe.001");
+            File.Copy(_server.Www("chunks/setup-pmx-tools-210.exe.001"), kept);
+            DateTime keptTime = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            File.SetLastWriteTimeUtc(kept, keptTime);
+            File.WriteAllText(Path.Combine(folder, "setup-pmx-tools-210.exe.002"), "damaged");
+
+            ManualResetEvent complete = new ManualResetEvent(false);
+            DownloadController.Instance.UIBuildManager.AddBuildID(build);
+            DownloadController.Instance.UIBuildManager.DownloadCompleteEvent += delegate { complete.Set(); };
+            ChunkFileManager manager = new ChunkFileManager(build);
+            long downloaded = build.m_FileChunkSizeAlreadyDownloaded;
+            int percent = 0;
+            manager.TotalDownloadProgressEvent += delegate(DownloadProgressData data)
+            {
+                downloaded += data.deltaDownloaded;
+                percent = data.percentageComplete;
+            };
+            manager.DownloadFileAsync("", build.ExtractFileNameFromURL, build.Signature);
+
+            Assert.True(complete.WaitOne(60000));
+            Assert.Equal(File.ReadAllBytes(_server.Www("installers/setup-pmx-tools-210.exe")),
+                         File.ReadAllBytes(Path.Combine(folder, "setup-pmx-tools-210.exe")));
+            Assert.Equal(keptTime, File.GetLastWriteTimeUtc(kept));
+            Assert.Equal(ad.file_size, downloaded);
+            Assert.Equal(100, percent);
+        }
+    }
+}
