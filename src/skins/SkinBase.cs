@@ -527,7 +527,9 @@ namespace appupdater.skins
             button.FocusImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".focus.image"));
             button.DownImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".down.image"));
 
-            // The button is sized to its largest image so that no state image is clipped.
+            // The button is sized to its largest image so that no state image is clipped; the
+            // panel's default 200x100 is cleared first, as LargestImageSize never goes below Size.
+            button.Size = Size.Empty;
             button.Size = button.LargestImageSize;
         }
 
