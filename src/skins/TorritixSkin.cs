@@ -180,6 +180,9 @@ namespace appupdater.skins {
                 // Handlers added here stay subscribed after the panel changes, so each one checks
                 // the current panel before acting.
                 Checker.CheckedChanged      += Checker_CheckedChanged_ForWindowsUpdate;
+                // The box may already be checked from an earlier panel, so no CheckedChanged comes;
+                // this matches the Cancel text "button.update" set above.
+                ApplicationController.Instance.LaunchWindowsUpdate = true;
             }
 
             else if ( StatePanelIs( typeof( ReadyToDownloadUpdatesStatePanel ) ) ) {
