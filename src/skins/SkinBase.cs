@@ -23,6 +23,8 @@ namespace appupdater.skins
         protected Form _form;
         private bool _initalized = false;
         private readonly List<Control> _controls = new List<Control>();
+        // Custom font collections stay referenced: a collected one invalidates its families.
+        protected readonly List<PrivateFontCollection> FontCollections = new List<PrivateFontCollection>();
 
         public bool CustomRenderChecks => Checker.CustomRender;
 
@@ -138,6 +140,7 @@ namespace appupdater.skins
         protected virtual FontFamily LoadCustomFont(string file)
         {
             var pfc = new PrivateFontCollection();
+            FontCollections.Add(pfc);
             // Custom font files are looked up only in a Fonts folder next to the executable, so
             // the setting holds a bare file name, not a path.
             string fullyQualifiedFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Fonts\" + file;

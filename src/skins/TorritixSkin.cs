@@ -73,6 +73,7 @@ namespace appupdater.skins {
         /// </summary>
         protected override FontFamily LoadCustomFont( string file ) {
             PrivateFontCollection pfc = new PrivateFontCollection();
+            FontCollections.Add( pfc );
             try {
                 //	Get the stream containing the custom font
                 Assembly appAssembly = Assembly.GetExecutingAssembly();
