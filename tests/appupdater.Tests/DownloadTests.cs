@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using appupdater.controllers;
 using appupdater.utility;
 using appupdatercore.controllers;
@@ -42,20 +43,28 @@ namespace appupdater.Tests
             File.SetLastWriteTimeUtc(kept, keptTime);
             File.WriteAllText(Path.Combine(folder, "setup-pmx-tools-210.exe.002"), "damaged");
 
-            ManualResetEvent complete = new ManualResetEvent(false);
-            DownloadController.Instance.UIBuildManager.AddBuildID(build);
-            DownloadController.Instance.UIBuildManager.DownloadCompleteEvent += delegate { complete.Set(); };
-            ChunkFileManager manager = new ChunkFileManager(build);
-            long downloaded = build.m_FileChunkSizeAlreadyDownloaded;
+            long downloaded = 0;
             int percent = 0;
-            manager.TotalDownloadProgressEvent += delegate(DownloadProgressData data)
+            // As in the program, the download runs on a UI thread, which gets its events in order.
+            Thread ui = new Thread(delegate()
             {
-                downloaded += data.deltaDownloaded;
-                percent = data.percentageComplete;
-            };
-            manager.DownloadFileAsync("", build.ExtractFileNameFromURL, build.Signature);
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                DownloadController.Instance.UIBuildManager.AddBuildID(build);
+                DownloadController.Instance.UIBuildManager.DownloadCompleteEvent += delegate { Application.ExitThread(); };
+                ChunkFileManager manager = new ChunkFileManager(build);
+                downloaded = build.m_FileChunkSizeAlreadyDownloaded;
+                manager.TotalDownloadProgressEvent += delegate(DownloadProgressData data)
+                {
+                    downloaded += data.deltaDownloaded;
+                    percent = data.percentageComplete;
+                };
+                manager.DownloadFileAsync("", build.ExtractFileNameFromURL, build.Signature);
+                Application.Run();
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
 
-            Assert.True(complete.WaitOne(60000));
+            Assert.True(ui.Join(60000));
             Assert.Equal(File.ReadAllBytes(_server.Www("installers/setup-pmx-tools-210.exe")),
                          File.ReadAllBytes(Path.Combine(folder, "setup-pmx-tools-210.exe")));
             Assert.Equal(keptTime, File.GetLastWriteTimeUtc(kept));

@@ -41,9 +41,10 @@ namespace appupdater.Tests
         }
 
         [Fact]
-        public void UnknownOptionEndsTheRunWithInvalidCommandType()
+        public void UnknownOrIncompleteOptionEndsTheRunWithInvalidCommandType()
         {
             Assert.Equal(-13, (sbyte)RunUpdater("-bogus"));
+            Assert.Equal(-13, (sbyte)RunUpdater("-c"));
         }
 
         [Fact]

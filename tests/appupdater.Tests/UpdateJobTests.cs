@@ -32,6 +32,12 @@ namespace appupdater.Tests
         }
 
         [Fact]
+        public void TrayRunWithNothingToUpdateEndsQuietly()
+        {
+            Assert.Equal(0, ProgramTests.RunUpdater("-d pmx-viewer-300 -n Viewer -p none", server: _server));
+        }
+
+        [Fact]
         public void MasterRecordWithAlteredContentIsRefused()
         {
             string master = _server.Www("master.xml");

@@ -330,6 +330,14 @@ namespace appupdatercore.controllers
 
         private void ThreadCheckForUpdates_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A command-line run ends quietly with nothing to do or after a failed check, unless
+            // -prompt is given.
+            if (DownloadController.Instance.IsCommandLineCheck && (e.Error != null
+                || Array.IndexOf(new object[] { CheckResult.NoConnection, CheckResult.LostConnection, CheckResult.BadSignature, CheckResult.NoUpdates }, e.Result) >= 0))
+            {
+                ExitApplication((int)MeldanixExitCode.UpdateNotFound);
+                return;
+            }
             if (e.Error != null)
             {
                 Logger.Instance.Error("Check for updates worker reported an error. " + e.Error);
