@@ -32,6 +32,13 @@ namespace appupdater.Tests
         }
 
         [Fact]
+        public void LegacyOneStringFormRunsAsTheOptionsItTranslatesTo()
+        {
+            // "c;<build>" becomes "-c <build>".
+            Assert.Equal(1, ProgramTests.RunUpdater("\"c;pmx-game-100\"", server: _server));
+        }
+
+        [Fact]
         public void TrayRunWithNothingToUpdateEndsQuietly()
         {
             Assert.Equal(0, ProgramTests.RunUpdater("-d pmx-viewer-300 -n Viewer -p none", server: _server));
