@@ -175,10 +175,7 @@ namespace appupdater.controllers
             catch (System.Exception ex)
             {
                 Logger.Instance.Error("URL: " + url + ", DownloadSmallFiles exception thrown: " + ex.Message + ex.StackTrace);
-                WebException webException = ex as WebException;
-                if (null != webException && webException.Response is HttpWebResponse
-                    && HttpStatusCode.ProxyAuthenticationRequired == ((HttpWebResponse)webException.Response).StatusCode)
-                    ProxyAuthenticationRequired = true;
+                NoteProxyAuthenticationRequired(ex);
                 // Null marks a failure, distinct from an empty string, which means the request
                 // succeeded with no body; callers rely on this to choose DllFailure or
                 // EmptyMasterRecord.
@@ -453,6 +450,17 @@ namespace appupdater.controllers
         /// Set when a request was answered 407 (Proxy Authentication Required).
         /// </summary>
         public bool ProxyAuthenticationRequired { get; set; }
+
+        /// <summary>
+        /// Sets ProxyAuthenticationRequired when a request failed on a 407 answer.
+        /// </summary>
+        public void NoteProxyAuthenticationRequired(Exception error)
+        {
+            WebException webException = error as WebException;
+            if (null != webException && webException.Response is HttpWebResponse
+                && HttpStatusCode.ProxyAuthenticationRequired == ((HttpWebResponse)webException.Response).StatusCode)
+                ProxyAuthenticationRequired = true;
+        }
 
         public UIBuildIDManager UIBuildManager
         {

@@ -154,10 +154,7 @@ namespace appupdater.utility
             // network error.
             if ((e.Cancelled == true) || e.Error != null || ValidateDownloadedFile() == false )
             {
-                WebException webException = e.Error as WebException;
-                if (null != webException && webException.Response is HttpWebResponse
-                    && HttpStatusCode.ProxyAuthenticationRequired == ((HttpWebResponse)webException.Response).StatusCode)
-                    controllers.DownloadController.Instance.ProxyAuthenticationRequired = true;
+                controllers.DownloadController.Instance.NoteProxyAuthenticationRequired(e.Error);
                 data.Canceled = true;
                 MyDownloadState = DownloadState.Damaged;
                 UpdateDownloadProgress(data);

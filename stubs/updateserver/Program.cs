@@ -98,11 +98,10 @@ namespace UpdateServerStub
                 {
                     proxy.Start(proxyPort, port, proxyCredentials[0], proxyCredentials[1]);
                     Console.WriteLine("updateserver: proxy at 127.0.0.1:" + proxyPort + " (user " + proxyCredentials[0] + ")");
+                    server.HostName = System.Net.Dns.GetHostName();
                 }
                 server.ChunkDelayMs = chunkDelay;
                 server.Log = Console.Out;
-                if (proxyPort != 0)
-                    server.HostName = System.Net.Dns.GetHostName();
                 server.Start(root, port);
                 Console.WriteLine("updateserver: serving " + root + " at http://127.0.0.1:" + port + "/ (Ctrl+C to stop)");
                 ManualResetEvent stop = new ManualResetEvent(false);

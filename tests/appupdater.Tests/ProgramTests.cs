@@ -7,11 +7,12 @@ namespace appupdater.Tests
     public class ProgramTests
     {
         /// <summary>
-        /// Runs the built updater as its users do and returns its exit code.
+        /// Runs the built updater as its users do and returns its exit code. Given a folder holding
+        /// a copy of the build, runs that copy, and its downloads and log stay in the folder.
         /// </summary>
-        internal static int RunUpdater(string arguments, int timeoutMs = 60000, UpdateServerFixture server = null)
+        internal static int RunUpdater(string arguments, int timeoutMs = 60000, UpdateServerFixture server = null, string folder = null)
         {
-            using (Process process = StartUpdater(arguments, server))
+            using (Process process = StartUpdater(arguments, server, folder))
             {
                 if (!process.WaitForExit(timeoutMs))
                 {
@@ -22,9 +23,9 @@ namespace appupdater.Tests
             }
         }
 
-        internal static Process StartUpdater(string arguments, UpdateServerFixture server = null)
+        internal static Process StartUpdater(string arguments, UpdateServerFixture server = null, string folder = null)
         {
-            string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "appupdater.exe");
+            string exe = Path.Combine(folder ?? System.AppDomain.CurrentDomain.BaseDirectory, "appupdater.exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
             {
                 UseShellExecute = false,
@@ -35,8 +36,10 @@ namespace appupdater.Tests
                 // Registry, installs and downloads of this run stay in the fixture's folder.
                 start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(server.Root, "registry");
                 start.EnvironmentVariables["APPUPDATER_SAMPLE_HOME"] = Path.Combine(server.Root, "home");
-                start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(server.Root, "config");
+                start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(folder ?? server.Root, "config");
             }
+            if (null != folder)
+                start.EnvironmentVariables["TMPDIR"] = folder;     // the log goes to <TMPDIR>/appupdater/logs
             return Process.Start(start);
         }
 

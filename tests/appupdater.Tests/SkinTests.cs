@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -37,23 +36,15 @@ namespace appupdater.Tests
             File.WriteAllText(settings, Regex.Replace(File.ReadAllText(settings),
                 "name=\"skin.class\" value=\"[^\"]*\"", "name=\"skin.class\" value=\"" + skin + "\""));
 
-            var start = new ProcessStartInfo("mono", "appupdater.exe -s -d pmx-game-100 -n Game -p none -auto")
-            {
-                UseShellExecute = false,
-                WorkingDirectory = dir
-            };
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(_server.Root, "registry");
-            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
-            start.EnvironmentVariables["TMPDIR"] = dir;     // the log goes to <TMPDIR>/appupdater/logs
-            start.EnvironmentVariables["SAMPLE_INSTALLER_FAIL"] = "1";     // leaves the update pending
-            using (Process process = Process.Start(start))
+            System.Environment.SetEnvironmentVariable("SAMPLE_INSTALLER_FAIL", "1");     // leaves the update pending
+            try
             {
                 // A skin that throws stops the run at an error message box.
-                bool exited = process.WaitForExit(90000);
-                if (!exited)
-                    process.Kill();
-                Assert.True(exited);
-                Assert.Equal(1, process.ExitCode);
+                Assert.Equal(1, ProgramTests.RunUpdater("-s -d pmx-game-100 -n Game -p none -auto", 90000, _server, dir));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("SAMPLE_INSTALLER_FAIL", null);
             }
             string log = File.ReadAllText(Directory.GetFiles(Path.Combine(dir, "appupdater", "logs"))[0]);
             Assert.DoesNotContain("skin.class", log);
