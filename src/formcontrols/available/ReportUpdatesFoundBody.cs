@@ -375,6 +375,7 @@ namespace appupdater.formcontrols.available {
             
 
             MatchInternetBuildIDWithInstalledBuildIDForPatchURL(e, internetURLRecord);
+            if (e.Cancel) return;
 
             DownloadPatchData();
 
