@@ -185,9 +185,12 @@ namespace appupdater.formcontrols.download
 
         private void UIBuildManager_InstallCompleteEvent(string buildID)
         {
+            // Every row hears the event; only the row of the build that was launched takes it.
+            if (buildID != m_buildID)
+                return;
 
-            // Reads the shared flag that the footer sets just before raising this event. buildID
-            // is not checked, so every row takes the result of the latest launch.
+            // Reads the shared flag that the footer sets just before raising this event for this
+            // build.
             if (AppController.Instance.InstallCanceledByUAC)
             {
                 UpdateStatus = P5PManager.Instance.Value("software.install.cancel");
