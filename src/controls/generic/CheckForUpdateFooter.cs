@@ -68,13 +68,14 @@ namespace appupdater.controls.generic
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
                 // Unsubscribing with a new delegate for the same method removes the earlier one.
                 // Without this the singleton's event keeps this control reachable and calls it
-                // after disposal. This runs only when components is not null.
+                // after disposal. components stays null, so this must not depend on it.
                 DownloadController.Instance.UIBuildManager.ListItemCountEvent -= new UIBuildIDManager.ListItemCount(UIBuildManager_ListItemCountEvent);
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
             }
             base.Dispose(disposing);
         }
