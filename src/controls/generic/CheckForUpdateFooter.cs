@@ -1,6 +1,7 @@
 namespace appupdater.controls.generic
 {
 	using System;
+	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
 	using System.Diagnostics;
@@ -19,8 +20,8 @@ namespace appupdater.controls.generic
 			InitializeComponent();
 
             // Skinning reads images and text through the managers at run time, so it is skipped
-            // when DesignMode is already true while the constructor runs.
-            if (!this.DesignMode)
+            // in the designer. DesignMode is not yet set while the constructor runs.
+            if (LicenseManager.UsageMode != LicenseUsageMode.Designtime)
             {
 			    this.LoadForm();
             }

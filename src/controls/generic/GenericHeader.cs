@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using appupdater.utility;
@@ -17,8 +18,9 @@ namespace appupdater.controls.generic
         {
             InitializeComponent();
 
-            // LoadForm reads image files and settings, so it runs only when DesignMode is false.
-            if (!DesignMode)
+            // LoadForm reads image files and settings, so it runs only outside the designer.
+            // DesignMode is not yet set in the constructor, so LicenseManager tells.
+            if (LicenseManager.UsageMode != LicenseUsageMode.Designtime)
                 LoadForm();
         }
 

@@ -42,7 +42,8 @@ namespace appupdater.formcontrols.download
         {
             InitializeComponent();
             
-            if(!this.DesignMode)
+            // DesignMode is not yet set in the constructor, so LicenseManager tells the designer.
+            if(LicenseManager.UsageMode != LicenseUsageMode.Designtime)
                 LoadForm();
         }
 

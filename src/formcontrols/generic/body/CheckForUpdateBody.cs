@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using appupdater.uicontrols;
@@ -18,9 +19,9 @@ namespace appupdater.formcontrols.generic.body
         {
             InitializeComponent();
 
-            // LoadForm reads image files, settings and the registry, so it runs only when
-            // DesignMode is false.
-            if (!DesignMode)
+            // LoadForm reads image files, settings and the registry, so it runs only outside the
+            // designer. DesignMode is not yet set in the constructor, so LicenseManager tells.
+            if (LicenseManager.UsageMode != LicenseUsageMode.Designtime)
                 LoadForm();
         }
 
