@@ -155,7 +155,7 @@ namespace appupdater.formcontrols.available {
             if (data.AppImage != null) {
                 pb.Image = data.AppImage;
                 pb.Size = new Size(data.AppImage.Size.Width,
-                                    data.AppImage.Size.Width);
+                                    data.AppImage.Size.Height);
             }
             else {
                 // Without an icon, a 16x16 empty box keeps the text column in line with rows that

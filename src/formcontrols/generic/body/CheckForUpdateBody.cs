@@ -147,7 +147,7 @@ namespace appupdater.formcontrols.generic.body
                 if (uiInfo.AppImage != null)
                 {
                     pb.Image = uiInfo.AppImage;
-                    pb.Size = new Size(uiInfo.AppImage.Size.Width, uiInfo.AppImage.Size.Width);
+                    pb.Size = new Size(uiInfo.AppImage.Size.Width, uiInfo.AppImage.Size.Height);
                 }
                 else
                 {
