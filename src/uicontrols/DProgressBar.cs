@@ -17,6 +17,7 @@ namespace appupdater.uicontrols
         private readonly Color _progressColor;
         private readonly Color _backColor;
         private int marquee;
+        private readonly Timer timer;
 
         public DProgressBar() {
             // The flag and both colours are read once here. Later skin changes do not affect an
@@ -31,8 +32,8 @@ namespace appupdater.uicontrols
                 _backColor = LookAndFeelManager.ColorFromString(P5IManager.Instance.Value("skin.custom.progress.background"));
             }
             // The timer ticks every 20 ms in every style. t_Tick ignores ticks unless Style is
-            // Marquee, then moves the block 20 px, about 1000 px a second.
-            Timer timer = new Timer() { Interval = 20 };
+            // Marquee, then moves the block 20 px, about 1000 px a second. Dispose stops it.
+            timer = new Timer() { Interval = 20 };
             timer.Tick += new System.EventHandler(t_Tick);
             timer.Start();
         }
@@ -43,6 +44,13 @@ namespace appupdater.uicontrols
             }
             marquee += 20;
             Invalidate();
+        }
+
+        protected override void Dispose(bool disposing) {
+            if (disposing) {
+                timer.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         public void SetHighContrast(bool isHighContrast) {
@@ -77,8 +85,8 @@ namespace appupdater.uicontrols
                     }
                     else {
                         // With Minimum 0, Maximum 100, Value 50 and Width 200, the filled part is
-                        // 100 px wide.
-                        float pct = ((float)Value) / ((float)Maximum - Minimum);
+                        // 100 px wide; with Minimum 10 and Value 10 it is empty.
+                        float pct = ((float)Value - Minimum) / ((float)Maximum - Minimum);
                         Rectangle rc = new Rectangle(0, 0, (int) (Width * pct), Height);
                         e.Graphics.FillRectangle(brush, rc);
                     }
