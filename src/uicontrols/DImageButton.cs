@@ -99,10 +99,12 @@ namespace appupdater.uicontrols {
                         SmartClick(this, EventArgs.Empty);
                     }
                 }
+            }
+            finally {
+                // A handler that throws still leaves the button released; its exception goes on
+                // to the application's handler.
                 InvalidateEx();
                 _down = false;
-            }
-            catch {
             }
         }
 
@@ -153,7 +155,7 @@ namespace appupdater.uicontrols {
                     ControlPaint.DrawButton(graphics, 0, 0, Width, Height, _down? ButtonState.Pushed : ButtonState.Normal);
                 }
                 else {
-                    Point pt = new Point(Math.Max(0, (image.Width - this.Width)/2), Math.Max(0, image.Height - this.Height)/2);
+                    Point pt = new Point((this.Width - image.Width)/2, (this.Height - image.Height)/2);
                     graphics.DrawImage(image, new Rectangle(pt.X, pt.Y, image.Width, image.Height), new Rectangle(0, 0, image.Width, image.Height), GraphicsUnit.Pixel);
                 } 
             }
