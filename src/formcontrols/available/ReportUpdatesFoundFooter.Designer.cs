@@ -6,6 +6,11 @@ namespace appupdater.formcontrols.available {
         private System.Windows.Forms.LinkLabel labelURL;
 
         protected override void Dispose(bool disposing) {
+            if (disposing) {
+                // The shared UIBuildManager outlives this footer; LoadForm subscribed to it.
+                appupdater.controllers.DownloadController.Instance.UIBuildManager.DownloadableItem -=
+                    new appupdater.controllers.UIBuildIDManager.ListItemCount(UIBuildManager_DownloadableItem);
+            }
             if (disposing && components != null) {
                 components.Dispose();
             }
