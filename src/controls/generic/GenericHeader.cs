@@ -73,22 +73,27 @@ namespace appupdater.controls.generic
         }
         private void btnMinimizeToTray_MouseEnter(object sender, EventArgs e)
         {
-            // Each hover change loads the image file again from its configured path.
-            pbMinimizeToTray.Image = Image.FromFile(P5IManager.Instance.Value("button.minimize.image.hover"));
+            // Each hover change loads the image file again from its configured path; the using
+            // disposes the image it replaces, which frees that file and its handle.
+            using (pbMinimizeToTray.Image)
+                pbMinimizeToTray.Image = Image.FromFile(P5IManager.Instance.Value("button.minimize.image.hover"));
         }
 
         private void btnMinimizeToTray_MouseLeave(object sender, EventArgs e)
         {
-            pbMinimizeToTray.Image = Image.FromFile(P5IManager.Instance.Value("button.minimize.image"));
+            using (pbMinimizeToTray.Image)
+                pbMinimizeToTray.Image = Image.FromFile(P5IManager.Instance.Value("button.minimize.image"));
         }
         private void btnCloseApp_MouseEnter(object sender, EventArgs e)
         {
-            pbCloseApp.Image = Image.FromFile(P5IManager.Instance.Value("button.close.image.hover"));
+            using (pbCloseApp.Image)
+                pbCloseApp.Image = Image.FromFile(P5IManager.Instance.Value("button.close.image.hover"));
         }
 
         private void btnCloseApp_MouseLeave(object sender, EventArgs e)
         {
-            pbCloseApp.Image = Image.FromFile(P5IManager.Instance.Value("button.close.image"));
+            using (pbCloseApp.Image)
+                pbCloseApp.Image = Image.FromFile(P5IManager.Instance.Value("button.close.image"));
         }
 
         /// <summary>
