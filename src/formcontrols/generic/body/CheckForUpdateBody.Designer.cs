@@ -17,6 +17,13 @@ namespace appupdater.formcontrols.generic.body
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The controls do not dispose the images LoadForm loads from files.
+                BackgroundImage?.Dispose();
+                tlpApplications.BackgroundImage?.Dispose();
+                pbLogo.Image?.Dispose();
+            }
             base.Dispose(disposing);
         }
 
