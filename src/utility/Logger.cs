@@ -26,12 +26,12 @@ namespace appupdatercore.utility
             // hours apart; append mode then adds to the older file.
             file = new StreamWriter(tempDir + @"\" + LogName + "." + DateTime.Now.ToString("yyyy-MM-dd hh-mm-ss-ffff"), true);
 
-            // The semaphore counts queued messages. Its maximum of 1000 makes Release throw when
-            // more than 1000 messages are waiting to be written.
-            queueCount = new Semaphore(0, 1000);
+            // The semaphore counts queued messages; its maximum is no limit on how many may wait.
+            queueCount = new Semaphore(0, int.MaxValue);
             logQueue = new Queue<string>();
 
             logWriter = new Thread(this.DoLogging);
+            logWriter.IsBackground = true;
             logWriter.Start();
         }
 
