@@ -64,16 +64,17 @@ namespace appupdater.utility
             {
                 //this is the real error of when the executable has launched more or less (Ie from java) but doesnt return a value
             }
+            proc.Close();
 
             if (sleepInMilliSeconds > 0)
             {
                 System.Threading.Thread.Sleep(sleepInMilliSeconds);
             }
             //delete install folder
-            if (bSuccessfulInstall)
+            if (bSuccessfulInstall && bWaitForExit)
             {
                 // On success the whole folder containing the installer is deleted recursively, not
-                // just the exe.
+                // just the exe; an installer not waited for may still run from it, so it stays.
                 DeleteFiles(exePath);
             }
 
@@ -121,6 +122,7 @@ namespace appupdater.utility
             {
                 proc.Start();
                 proc.WaitForExit();
+                proc.Close();
             }
             catch (Exception ex)
             {
@@ -168,6 +170,7 @@ namespace appupdater.utility
                    + startInfo.Arguments);
                 proc.Start();
                 proc.WaitForExit();
+                proc.Close();
             }
             catch (Exception ex)
             {
