@@ -109,9 +109,9 @@ namespace appupdater.utility
             //We can get a numerical exception when the size is 0 so don't throw exceptions.
             try
             {
-                // Double division never throws. A total of 0 gives NaN or infinity rather than an
-                // exception, so this catch does not protect the Convert.ToInt32 below.
-                progressPercentage = receiveFileSize / totalFileSize;
+                // Double division never throws: a total of 0 would give NaN or infinity, which the
+                // Convert.ToInt32 below throws on, so it counts as 0 percent.
+                progressPercentage = totalFileSize == 0 ? 0.0 : receiveFileSize / totalFileSize;
             }
             catch (Exception exception)
             {
@@ -159,13 +159,14 @@ namespace appupdater.utility
                     bNormalEvent = VerifyAllFilesDownloaded();
                     if (bNormalEvent)
                     {
-                        // Stops stall detection while the joined file is built and hashed; a hash
-                        // failure starts it again so the next stalled tick asks for a retry.
+                        // Stops stall detection while the joined file is built and hashed; a failed
+                        // join or hash starts it again so the next stalled tick asks for a retry.
                         m_timerFileSizeWatcher.Stop();
                         // May return saveFileName as empty
                         saveFileName = CombineFilesForName();
                         if ( string.IsNullOrEmpty(saveFileName) )
                         {
+                            m_timerFileSizeWatcher.Start();
                             return;
                         }
                         // Archiving runs before the hash check, so it also sees a joined file that
@@ -198,8 +199,7 @@ namespace appupdater.utility
             //Masking this until all downloads are complete.
             if (bNormalEvent)
             {
-                // Still reached after a failed hash check, because bNormalEvent was set before the
-                // hash was checked.
+                // Not reached after a failed hash check, which clears bNormalEvent.
                 DownloadController.Instance.UIBuildManager.UpdateDownloadComplete(buildID, saveFileName, UIBuildIDStatusData.DownloadStates.DownloadComplete);
             }
         }
@@ -346,10 +346,11 @@ namespace appupdater.utility
 
         /// <summary>
         /// When bClearCache is false the downloads stay cached, so a retry can find and restart
-        /// them.
+        /// them. The stall watcher stops too; DownloadFileAsync starts it again.
         /// </summary>
         public void CancelDownloadFileAsync(bool bClearCache)
         {
+            m_timerFileSizeWatcher.Stop();
             m_mgrDownloadCache.CancelAllDownloads(bClearCache);
         }
     }//end class

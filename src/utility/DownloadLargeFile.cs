@@ -192,10 +192,10 @@ namespace appupdater.utility
         public bool IsValidSignature(bool bDeleteFile)
         {
             // The folder path and file name are joined without a separator, the same way the
-            // download built the save path.
+            // download built the save path. A chunk file that is missing counts as a bad one.
             string chunkFile = m_folderPathCache + m_retryFileName;
             SignatureVerifier sv = new SignatureVerifier();
-            if (sv.ValidateFileHash(File.ReadAllBytes(chunkFile), m_retrySignature) == false)
+            if (!File.Exists(chunkFile) || sv.ValidateFileHash(File.ReadAllBytes(chunkFile), m_retrySignature) == false)
             {
                 if (bDeleteFile)
                 {

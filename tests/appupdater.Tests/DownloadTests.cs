@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using appupdater.controllers;
@@ -70,6 +71,34 @@ namespace appupdater.Tests
             Assert.Equal(keptTime, File.GetLastWriteTimeUtc(kept));
             Assert.Equal(ad.file_size, downloaded);
             Assert.Equal(100, percent);
+        }
+
+        [Fact]
+        public void ProgressOfABuildRecordWithoutAFileSizeIsZeroPercent()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(_server.Root, "config"));
+            PatchManager pm = new PatchManager();
+            pm.LoadApplicationUpdateFromString(File.ReadAllText(_server.Www("records/pmx-game-100.xml")));
+            Application_Data ad = pm.Find("pmx-game-100");
+            ad.file_size = 0;
+            ChunkFileManager manager = new ChunkFileManager(new BuildIdentifier("Game", "pmx-game-100", "none") { LocalAppData = ad });
+            DownloadProgressData data = new DownloadProgressData { deltaDownloaded = 16384 };
+            // The handler every chunk download reports its progress to.
+            typeof(ChunkFileManager).GetMethod("m_dlf_DownloadProgressEvent", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(manager, new object[] { data });
+            Assert.Equal(0, data.percentageComplete);
+        }
+
+        [Fact]
+        public void BadSignatureScanCountsAChunkNeverWrittenAsBad()
+        {
+            DownloadLargeFileCacheManager cache = new DownloadLargeFileCacheManager();
+            Chunk_Info ci = new Chunk_Info { hash = "00", suffix_number = "001", IsValid = true };
+            DownloadLargeFile dlf = new DownloadLargeFile();
+            dlf.DownloadFileAsync("", "never-written.exe.001", ci.hash, _server.Root + "/", ci);     // no URL: nothing is written
+            cache.Add(dlf, ci);
+            Assert.Single(cache.FindBadSignatures());
+            Assert.False(ci.IsValid);
         }
     }
 }
