@@ -34,14 +34,18 @@ namespace appupdater.utility {
                     }
                     String sl = strLine.ToLower().Trim();
                     // Splits on the first '=' only, so a value may itself contain '='; a line with
-                    // no '=' gives one element and strArr[1] throws.
+                    // no '=' (a blank one too) gives one element and is skipped.
                     String[] strArr = sl.Split(splitToken, 2);
+                    if (strArr.Length < 2) {
+                        continue;
+                    }
                     string lcidStr = strArr[0].Trim();
                     string langStr = strArr[1].Trim();
                     if (lcidStr.ToLower() == ourCulture.ToLower()) {
                         // Keeps the text before the first '#', so "0x0409=en # English" yields
-                        // "en"; a value without '#' makes IndexOf return -1 and Substring throw.
-                        lang = langStr.Substring(0, langStr.IndexOf('#')).Trim();
+                        // "en"; a value without '#' is kept whole.
+                        int commentIndex = langStr.IndexOf('#');
+                        lang = (commentIndex < 0 ? langStr : langStr.Substring(0, commentIndex)).Trim();
                         break;
                     }
                 }

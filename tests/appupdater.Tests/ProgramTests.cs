@@ -1,5 +1,8 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Threading;
+using appupdater.utility;
 using Xunit;
 
 namespace appupdater.Tests
@@ -54,6 +57,27 @@ namespace appupdater.Tests
         public void IncompatibleOptionsEndTheRunWithIncompatibleCommands()
         {
             Assert.Equal(-14, (sbyte)RunUpdater("-c a -d b"));
+        }
+
+        [Fact]
+        public void LanguageTableWithABlankLineAndAnEntryWithoutACommentGivesItsLanguage()
+        {
+            string table = Path.GetTempFileName();
+            string saved = Properties.Settings.Default.LangIDFileName;
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                File.WriteAllText(table, "0x0409=en # English (United States)\n\n0x0407=de\n");
+                Properties.Settings.Default.LangIDFileName = table;
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+                Assert.Equal("de", MapLanguages.FindLanguage(false));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+                Properties.Settings.Default.LangIDFileName = saved;
+                File.Delete(table);
+            }
         }
     }
 }
