@@ -12,7 +12,7 @@ namespace appupdater.utility
 		public string hash = "";                    // the hash of the binary portion, not the base 64 encoded
 		[XmlAttribute]
 		public string suffix_number = "";
-		[NonSerialized]
+		[NonSerialized, XmlIgnore]
 		public bool IsValid = false;
 	};
 }

@@ -102,8 +102,8 @@ namespace appupdatercore.utility
             CommandLineOption lastOption = null;
             for (int i = 0; i < args.Length; i++)
             {
-                // Throws on an empty argument string, because index 0 does not exist.
-                if (args[i][0] == '-')
+                // An empty argument string is no option, so it is taken as a value.
+                if (args[i].Length > 0 && args[i][0] == '-')
                 {
                     // Only the single leading '-' is removed, so "-check" matches the long name
                     // "check" and "--check" matches nothing.
@@ -303,7 +303,7 @@ namespace appupdatercore.utility
                 //Then convert the '3'(index = 2) array into the the appropriate args
                 //which mean the call to the updater should not be from -path \"./\" -name GameName;com.domain.name.that.identifies.game.to.code.in.udrivenclass
                 //to -path ./ -name GameName -gamedomainname com.domain.name.that.identifies.game.to.code.in.udrivenclass
-                if (!string.IsNullOrEmpty(fullArgsArray1[2]) && !(fullArgsArray1[2] == ""))
+                if (!string.IsNullOrEmpty(fullArgsArray1[2]) && !(fullArgsArray1[2] == "\"\""))
                 {
                     cmdLineArgs.Add("-name");
                     cmdLineArgs.Add(fullArgsArray1[2]);

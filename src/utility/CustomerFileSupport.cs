@@ -201,10 +201,11 @@ namespace appupdatercore.utility
                         lang = line.Substring(line.IndexOf("=") + 1);
                         lang = lang.Trim();
                         {
-                            // A language value starting with '#' is skipped without mapping, so
-                            // lang keeps the raw text that starts with '#'.
+                            // A language value starting with '#' is commented out, so lang is
+                            // left empty without mapping.
                             if (lang.Length > 0 && lang[0] == '#')
                             {
+                                lang = "";
                                 line = tr.ReadLine();
                                 continue;
                             }

@@ -215,10 +215,9 @@ namespace appupdater.utility
                     DateTime creationTime = fi0.CreationTime;
                     DateTime theDayAfterCreationTime = DateTime.Now;
 
-                    // numDaysUntilDelete is read but the age used below is the fixed 30 days;
-                    // Convert.ToInt32 throws if the setting is not a number.
+                    // The age comes from the setting; Convert.ToInt32 throws if it is not a number.
                     int numDaysUntilDelete = Convert.ToInt32(P5IManager.Instance.Value("days.delete.orphan.downloads"));
-                    creationTime = creationTime.AddDays(30);
+                    creationTime = creationTime.AddDays(numDaysUntilDelete);
                     if (creationTime.Date < theDayAfterCreationTime.Date)
                     {
                         Logger.Instance.Info("Deleting orphaned downloads: " + root + directoryInfo.Name);

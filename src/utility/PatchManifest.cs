@@ -27,17 +27,17 @@ namespace appupdater.utility
         /// <summary>
         /// The ns_ fields are runtime state filled in after download.
         /// </summary>
-        [NonSerialized] //string to save the installation path
+        [NonSerialized, XmlIgnore] //string to save the installation path
         public string ns_saveZipDirectoryName = "";
-        [NonSerialized]
+        [NonSerialized, XmlIgnore]
         public string ns_saveZipFilePath = "";
-        [NonSerialized]
+        [NonSerialized, XmlIgnore]
         public string ns_xmlMessageOut = "";
-        [NonSerialized]
+        [NonSerialized, XmlIgnore]
         public bool ns_isValid = false;
-        [NonSerialized]
+        [NonSerialized, XmlIgnore]
         public long ns_errorCode;
-        [NonSerialized]         //Flag for determining if this download was successful or not.
+        [NonSerialized, XmlIgnore]         //Flag for determining if this download was successful or not.
         public bool ns_bDownloadSuccessful = false;
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace appupdater.utility
         public List<Chunk_Info> chunks = new List<Chunk_Info>();
 
 
-        [NonSerialized]
+        [NonSerialized, XmlIgnore]
         public string SaveToDirectoryPath = "";
     };
 
