@@ -87,10 +87,11 @@ namespace appupdater.controllers
                 httpStream = response.GetResponseStream();
                 using (BinaryReader br = new BinaryReader(httpStream))
                 {
-                    // ContentLength is -1 when the server sends no length header, and the cast
-                    // keeps it, so an unsized or chunked response reaches ReadBytes with a
-                    // negative count and ends in the catch, leaving null returned.
-                    bytes = br.ReadBytes((int)response.ContentLength);
+                    // The body is read to its end: ContentLength is -1 when the server sends no
+                    // length header, e.g. with chunked transfer.
+                    MemoryStream ms = new MemoryStream();
+                    br.BaseStream.CopyTo(ms);
+                    bytes = ms.ToArray();
                 }
             }
             catch (System.Exception ex)

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using appupdater.controllers;
@@ -99,6 +102,53 @@ namespace appupdater.Tests
             cache.Add(dlf, ci);
             Assert.Single(cache.FindBadSignatures());
             Assert.False(ci.IsValid);
+        }
+
+        [Fact]
+        public void ZipSentChunkedOrCompressedAsAskedDownloadsAsTheFile()
+        {
+            byte[] zip = File.ReadAllBytes(_server.Www("billboards/pmx-game-100-billboard1.zip"));
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); }
+                    catch (Exception) { return; }     // closed
+                    string accepted = context.Request.Headers["Accept-Encoding"] ?? "";
+                    if (context.Request.Url.AbsolutePath == "/gzip" && accepted.Contains("gzip"))
+                    {
+                        MemoryStream packed = new MemoryStream();
+                        using (GZipStream gzip = new GZipStream(packed, CompressionMode.Compress))
+                            gzip.Write(zip, 0, zip.Length);
+                        byte[] body = packed.ToArray();
+                        context.Response.AddHeader("Content-Encoding", "gzip");
+                        context.Response.ContentLength64 = body.Length;
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                    }
+                    else
+                    {
+                        context.Response.SendChunked = true;
+                        context.Response.OutputStream.Write(zip, 0, zip.Length);
+                    }
+                    context.Response.Close();
+                }
+            });
+            try
+            {
+                Assert.Equal(zip, DownloadController.Instance.DownloadZipfile(url + "chunked"));
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
     }
 }
