@@ -77,9 +77,10 @@ namespace appupdater.controllers
                 // Reload bypasses any cached copy so each call fetches the current file from the
                 // server.
                 wrq.CachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.Reload);
-                // Asking for gzip or deflate here means the body may arrive compressed; nothing in
-                // this method unpacks it, so the bytes returned are exactly as sent.
+                // Asking for gzip or deflate here means the body may arrive compressed; the request
+                // unpacks it, so the bytes returned are the file itself.
                 wrq.Headers.Add(HttpRequestHeader.AcceptEncoding, "gzip,deflate");
+                ((HttpWebRequest)wrq).AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 response = wrq.GetResponse() as HttpWebResponse;
 
                 // Get the stream from the returned web response.
@@ -88,7 +89,8 @@ namespace appupdater.controllers
                 using (BinaryReader br = new BinaryReader(httpStream))
                 {
                     // The body is read to its end: ContentLength is -1 when the server sends no
-                    // length header, e.g. with chunked transfer.
+                    // length header, e.g. with chunked transfer, and counts the packed bytes of a
+                    // compressed body.
                     MemoryStream ms = new MemoryStream();
                     br.BaseStream.CopyTo(ms);
                     bytes = ms.ToArray();

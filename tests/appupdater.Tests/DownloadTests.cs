@@ -144,6 +144,7 @@ namespace appupdater.Tests
             try
             {
                 Assert.Equal(zip, DownloadController.Instance.DownloadZipfile(url + "chunked"));
+                Assert.Equal(zip, DownloadController.Instance.DownloadZipfile(url + "gzip"));
             }
             finally
             {
