@@ -84,7 +84,7 @@ namespace appupdater.rules.diable.domain
             WinBuiltinPerfMonitoringUsersSid = 57
         }
 
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        [StructLayout(LayoutKind.Sequential)]
         private struct _SID_AND_ATTRIBUTES
         {
             public IntPtr Sid;
@@ -114,13 +114,13 @@ namespace appupdater.rules.diable.domain
             //Read the first struct
             int cnt = Marshal.ReadInt32(token_args);
 
-            //So here we move over the right count for the number of bytes.
-            uint dwPointerSize = (uint)token_args + 4;
+            //So here we move over the count, which is padded to pointer size.
+            long dwPointerSize = (long)token_args + IntPtr.Size;
             //and we load the structure.
             for (int i = 0; i < cnt; i++)
             {
-                // Pack = 1 makes each entry pointer size plus 4 bytes, which matches the native
-                // layout only for 32-bit pointers.
+                // The default layout pads each entry as the native one: 8 bytes for 32-bit
+                // pointers, 16 for 64-bit.
                 _SID_AND_ATTRIBUTES _SaaS = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(new IntPtr((long)dwPointerSize), typeof(_SID_AND_ATTRIBUTES));
 
                 //Is this one an admin... well lets see.
@@ -131,7 +131,7 @@ namespace appupdater.rules.diable.domain
                 }
 
                 //Next, but of our pointer.
-                dwPointerSize = dwPointerSize + (uint)Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
+                dwPointerSize = dwPointerSize + Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
             }
 
             //Free the memory we used.
