@@ -2,13 +2,14 @@ using appupdater.utility;
 using System;
 using System.Runtime.InteropServices;
 using System.Reflection;
+using System.Text;
 using appupdatercore.utility;
 
 namespace au_common
 {
     public class LoadLibraryHelper
     {
-        private delegate void IsRequirementMetInvoker(string xmlMessageOut);
+        private delegate void IsRequirementMetInvoker(StringBuilder xmlMessageOut);
 
         [DllImport("kernel32", SetLastError = true)]
         static extern IntPtr LoadLibrary(string lpLibFileName);
@@ -20,10 +21,10 @@ namespace au_common
         static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);
 
         /// <summary>
-        /// xmlMessageOut is a by-value string parameter, so the assignment inside never reaches the
-        /// caller. The library is always freed after the call, whether or not the export was found.
+        /// The export writes its message into a buffer, which is returned in xmlMessageOut. The
+        /// library is always freed after the call, whether or not the export was found.
         /// </summary>
-        public static void CheckRequirementNative(string dllPath, string functionName, string xmlMessageOut)
+        public static void CheckRequirementNative(string dllPath, string functionName, ref string xmlMessageOut)
         {
             IntPtr hModuleInstance = LoadLibrary(dllPath);
             if (hModuleInstance != IntPtr.Zero)
@@ -31,14 +32,14 @@ namespace au_common
                 IntPtr intPtr = GetProcAddress(hModuleInstance, functionName);
                 if (intPtr != IntPtr.Zero)
                 {
-                    // The export must match the delegate: one ANSI string in, no return value.
+                    // The export must match the delegate: one ANSI string buffer, no return value.
                     IsRequirementMetInvoker method = (IsRequirementMetInvoker)Marshal.GetDelegateForFunctionPointer(intPtr, typeof(IsRequirementMetInvoker));
 
                     if (method != null)
                     {
-                        string message = "";
+                        StringBuilder message = new StringBuilder(1024);
                         method(message);
-                        xmlMessageOut = message;
+                        xmlMessageOut = message.ToString();
                     }
                 }
 
