@@ -63,6 +63,7 @@ namespace appupdater.controllers
             catch (Exception f)
             {
                 Logger.Instance.Error(f.Message + f.StackTrace);
+                return;
             }
 
 
