@@ -22,6 +22,9 @@ namespace appupdater.rules.diable.domain
         [DllImport("advapi32")]
         static extern bool IsWellKnownSid(IntPtr pSid, int sidType);
 
+        [DllImport("kernel32")]
+        static extern bool CloseHandle(IntPtr hObject);
+
         enum WELL_KNOWN_SID_TYPE
         {
             WinNullSid = 0,
@@ -136,6 +139,7 @@ namespace appupdater.rules.diable.domain
 
             //Free the memory we used.
             Marshal.FreeHGlobal(token_args);
+            CloseHandle(TokenHandle);
 
             return IsInAdminGroup;
         }
