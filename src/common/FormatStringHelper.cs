@@ -38,8 +38,8 @@ namespace appupdatercore.common
             String returnString = "0";
 
             double dkb = System.Convert.ToDouble(p)/1000000;
-            returnString = String.Format("{0:F1} ", dkb);
-            if (dkb > 0)
+            returnString = String.Format("{0:F1} ", dkb >= 1 ? dkb : dkb * 1000);
+            if (dkb >= 1)
             {
                 returnString += mb;
             }
