@@ -75,12 +75,13 @@ namespace appupdater.statepanels {
 
         private void UsernameBox_TextChanged(object sender, EventArgs e) {
             EnableAccept();
-            ApplicationController.Instance.UsernameForDefaultProxy = UsernameBox.Text;
+            // A box showing its label holds no credential, as in EnableAccept.
+            ApplicationController.Instance.UsernameForDefaultProxy = UsernameBox.Text == UsernameLabel ? "" : UsernameBox.Text;
         }
 
         private void PasswordBox_TextChanged(object sender, EventArgs e) {
             EnableAccept();
-            ApplicationController.Instance.PasswordForDefaultProxy = PasswordBox.Text;
+            ApplicationController.Instance.PasswordForDefaultProxy = PasswordBox.Text == PasswordLabel ? "" : PasswordBox.Text;
         }
 
         private void EnableAccept() {

@@ -46,6 +46,19 @@ namespace appupdater.Tests
             return Process.Start(start);
         }
 
+        /// <summary>
+        /// Runs code that makes Windows Forms controls in an application domain of its own and
+        /// returns what it stored as "result": under Mono the first control of a domain ties the
+        /// domain's shared synchronization context to its thread, which in the tests' domain must
+        /// be the download test's UI thread.
+        /// </summary>
+        internal static object RunInOwnDomain(System.CrossAppDomainDelegate code)
+        {
+            System.AppDomain domain = System.AppDomain.CreateDomain("forms", null, System.AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(code);
+            return domain.GetData("result");
+        }
+
         [Fact]
         public void UnknownOrIncompleteOptionEndsTheRunWithInvalidCommandType()
         {

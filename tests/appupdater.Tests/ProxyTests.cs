@@ -1,5 +1,10 @@
 using System.Net;
+using System.Windows.Forms;
 using appupdater.controllers;
+using appupdater.skins;
+using appupdater.statepanels;
+using appupdatercore.controllers;
+using appupdatercore.utility;
 using UpdateServerStub;
 using Xunit;
 
@@ -32,6 +37,30 @@ namespace appupdater.Tests
                     WebRequest.DefaultWebProxy = saved;
                 }
             }
+        }
+
+        [Fact]
+        public void ProxyPasswordAloneIsTakenWithoutTheUserNamePlaceholder()
+        {
+            var credentials = (string[])ProgramTests.RunInOwnDomain(TypePasswordAlone);
+            Assert.Equal("secret", credentials[1]);
+            Assert.True(string.IsNullOrEmpty(credentials[0]));
+        }
+
+        private static void TypePasswordAlone()
+        {
+            CommandLineManager clm = new CommandLineManager();
+            CommandLineHelper.InitCommandLineManager(clm);
+            ApplicationController.Initialize(Properties.Settings.Default, clm);
+            var skin = new LegacySkin();
+            skin.Init(new Form());
+            var panel = new UserCredentialsPromptStatePanel();
+            panel.Initialize(null, skin);
+
+            // The user types only the password; the user name box keeps its placeholder label.
+            ((TextBox)panel.Controls.Find("PasswordBox", true)[0]).Text = "secret";
+            System.AppDomain.CurrentDomain.SetData("result", new[] { ApplicationController.Instance.UsernameForDefaultProxy,
+                                                                     ApplicationController.Instance.PasswordForDefaultProxy });
         }
     }
 }
