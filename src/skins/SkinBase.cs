@@ -67,9 +67,10 @@ namespace appupdater.skins
                 try
                 {
                     // The header family is loaded before the normal one, so if the header load
-                    // throws, the normal family keeps the installed family found above.
-                    HeaderFontFamily = LoadCustomFont(P5IManager.Instance.Value("skin.custom.font.header"));
-                    NormalFontFamily = LoadCustomFont(P5IManager.Instance.Value("skin.custom.font.normal"));
+                    // throws, the normal family keeps the installed family found above. A font
+                    // that fails to load (null) also leaves its installed family in place.
+                    HeaderFontFamily = LoadCustomFont(P5IManager.Instance.Value("skin.custom.font.header")) ?? HeaderFontFamily;
+                    NormalFontFamily = LoadCustomFont(P5IManager.Instance.Value("skin.custom.font.normal")) ?? NormalFontFamily;
                 }
                 catch (Exception e)
                 {

@@ -1,5 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using appupdater.skins;
+using appupdatercore.utility;
 using Xunit;
 
 namespace appupdater.Tests
@@ -49,6 +54,24 @@ namespace appupdater.Tests
             string log = File.ReadAllText(Directory.GetFiles(Path.Combine(dir, "appupdater", "logs"))[0]);
             Assert.DoesNotContain("skin.class", log);
             Assert.DoesNotContain("xception", log);
+        }
+
+        [Fact]
+        public void MissingCustomFontFileLeavesTheInstalledFamily()
+        {
+            Assert.Equal("DejaVu Serif", ProgramTests.RunInOwnDomain(InitWithMissingCustomFont));
+        }
+
+        private static void InitWithMissingCustomFont()
+        {
+            // The settings of this domain only.
+            var keys = (Dictionary<string, string>)typeof(P5IManager).GetField("keys", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P5IManager.Instance);
+            keys["use.custom.font"] = "true";
+            keys["skin.custom.font.header"] = "missing.ttf";
+            keys["skin.fonts.header"] = "DejaVu Serif";
+            var skin = new LegacySkin();
+            skin.Init(new Form());
+            System.AppDomain.CurrentDomain.SetData("result", skin.TitleFont.FontFamily.Name);
         }
     }
 }
