@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Drawing.Text;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using appupdater.statepanels;
 using appupdatercommon.utilities;
@@ -87,8 +88,10 @@ namespace appupdater.skins {
                 resourceStream.Read( fontData, 0, ( int ) resourceStream.Length );
                 resourceStream.Close();
 
-                // The array is pinned only for these two calls. The font is registered with GDI
-                // and also added to the private collection.
+                // The private collection reads the font memory for as long as it lives, so the
+                // array is pinned for good: its handle is never freed. The font is registered
+                // with GDI and also added to the private collection.
+                GCHandle.Alloc( fontData, GCHandleType.Pinned );
                 unsafe {
                     fixed ( byte* pFontData = fontData ) {
                         uint cFonts = 0;
