@@ -42,7 +42,11 @@ namespace appupdater.forms
             }
             else {
                 // The probe runs on a pool thread so that a slow or unreachable server does not
-                // block the UI.
+                // block the UI. The window handle is made first, on this thread, so that the
+                // probe's InvokeRequired sees it and navigates back on this thread.
+                if ( !IsHandleCreated ) {
+                    CreateHandle();
+                }
                 System.Threading.ThreadPool.QueueUserWorkItem( s => DetermineContent( firstChoiceUrl, secondChoiceUrl ) );
             }
         }
