@@ -427,15 +427,22 @@ namespace appupdater
 				// high.
 				BillboardPanel.Height		= _browser.Height + _browser.Top * 2;
 
-				// Leaves the browser as the only child; SwitchBillboard expects it at index 0.
+				// Leaves the browser as the only child; SwitchBillboard expects it at index 0. The
+				// browser of an earlier download is disposed, not only removed.
+				if (BillboardPanel.Controls.Count > 0)
+					BillboardPanel.Controls[0].Dispose();
 				BillboardPanel.Controls.Clear();
 				BillboardPanel.Controls.Add(_browser);
 
 				BillboardPanel.BackColor	= Color.Transparent;
 				try
 				{
-					// A missing or unreadable image leaves the panel transparent.
+					// A missing or unreadable image leaves the panel transparent. The image of an
+					// earlier download is disposed once replaced.
+					Image oldBackground			= BillboardPanel.BackgroundImage;
 					BillboardPanel.BackgroundImage = Image.FromFile(P5IManager.Instance.Value("body.background.billboard.image"));
+					if (null != oldBackground)
+						oldBackground.Dispose();
 				}
 				catch
 				{
@@ -646,8 +653,12 @@ namespace appupdater
 		private void UpdateViewWithStatePanelViewOptions(IStatePanel statePanel, StatePanelViewOptions viewOptions)
 		{
 			// Loaded from file on every state change. A missing file throws here, and
-			// Image.FromFile keeps the file open while the image lives.
+			// Image.FromFile keeps the file open while the image lives, so the image it replaces
+			// is disposed.
+			Image oldBackground						= Body.BackgroundImage;
 			Body.BackgroundImage					= Image.FromFile(P5IManager.Instance.Value("body.background.image"));
+			if (null != oldBackground)
+				oldBackground.Dispose();
 			Body.BackgroundImageLayout				= ImageLayout.Stretch;
 
 			_skin.UpdateViewWithStatePanelViewOptions(statePanel, viewOptions);
