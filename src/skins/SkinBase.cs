@@ -502,11 +502,20 @@ namespace appupdater.skins
             button.SizeChanged += Control_SizeChanged;
             button.ForeColor = LookAndFeelManager.ColorFromString(P5IManager.Instance.Value("color.button"));
             button.Cursor = Cursors.Hand;
+            // The images of the previous state change are disposed once replaced.
+            Image[] oldImages = { button.NormalImage, button.HoverImage, button.FocusImage, button.DownImage, button.DisabledImage };
             button.NormalImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".normal.image"));
             button.HoverImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".hover.image"));
             button.FocusImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".focus.image"));
             button.DownImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".down.image"));
             button.DisabledImage = Image.FromFile(P5IManager.Instance.Value("button." + key + ".disabled.image"));
+            foreach (Image oldImage in oldImages)
+            {
+                if (oldImage != null)
+                {
+                    oldImage.Dispose();
+                }
+            }
 
             button.Size = ChromeOptions.ButtonSize;
 
