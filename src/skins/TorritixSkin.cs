@@ -163,7 +163,10 @@ namespace appupdater.skins {
         /// form. The final intersect clips everything to the form's bounds.
         /// </summary>
         private void UpdateRegion() {
-            Region region = Region.FromHrgn( NativeMethods.CreateRoundRectRgn( 0, 0, _form.Width + 1, _form.Height, 0, 0 ) );
+            IntPtr hrgn = NativeMethods.CreateRoundRectRgn( 0, 0, _form.Width + 1, _form.Height, 0, 0 );
+            Region region = Region.FromHrgn( hrgn );
+            // FromHrgn copies the region, so the native handle is released here.
+            region.ReleaseHrgn( hrgn );
             region.Union( new Rectangle( 0, 50, _form.Width, _form.Height ) );
             region.Intersect( new Rectangle( 0, 0, _form.Width, _form.Height ) );
             _form.Region = region;
@@ -182,7 +185,8 @@ namespace appupdater.skins {
                 viewOptions.ShowCheckbox    = true;
                 viewOptions.ShowAccept      = false;
                 // Handlers added here stay subscribed after the panel changes, so each one checks
-                // the current panel before acting.
+                // the current panel before acting; each is removed first, so it is added only once.
+                Checker.CheckedChanged      -= Checker_CheckedChanged_ForWindowsUpdate;
                 Checker.CheckedChanged      += Checker_CheckedChanged_ForWindowsUpdate;
                 // The box may already be checked from an earlier panel, so no CheckedChanged comes;
                 // this matches the Cancel text "button.update" set above.
@@ -195,6 +199,7 @@ namespace appupdater.skins {
                 viewOptions.CancelText      = P5PManager.Instance.Value( "button.update" );
                 viewOptions.ShowCancel      = true;
                 viewOptions.CheckboxText    = P5PManager.Instance.Value( "download.and.update" );
+                Checker.CheckedChanged      -= Checker_CheckedChanged_ForReadyToDownload;
                 Checker.CheckedChanged      += Checker_CheckedChanged_ForReadyToDownload;
                 // This matches the Cancel text "button.update" set above. The checkbox handler
                 // keeps the two in step afterwards.
