@@ -36,6 +36,8 @@ namespace appupdater.statepanels
             this.Logo.BackColor = Color.Transparent;
             this.SetupPromptLabel(this.Prompt,P5PManager.Instance.Value("update.available"));
 
+            // The logo loaded above is disposed before it is loaded again.
+            this.Logo.Image.Dispose();
             this.Logo.Image = Image.FromFile(P5IManager.Instance.Value("mainform.logo.image"));
             this.Logo.BackColor = Color.Transparent;
 

@@ -185,7 +185,9 @@ namespace appupdater.statepanels
             //
             // First character of list tells what to use as delimiter in the rest of it
             //
-            string[] listarr = list.Substring(1).Split(list[0]);
+            // Empty entries are dropped, as in ParseDelimiterPrefixedStringToArray: an empty entry
+            // is found in every value.
+            string[] listarr = list.Substring(1).Split(new[] { list[0] }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var item in listarr)
             {
                 if (match.IndexOf(item,StringComparison.OrdinalIgnoreCase) >= 0)
