@@ -532,6 +532,10 @@ namespace appupdater
 			if (null == _skin)
 				return;
 
+			// The panel of the previous state is disposed, not only removed, so that it lets go
+			// of its images and of the controller's events.
+			if (Body.Controls.Count > 0)
+				Body.Controls[0].Dispose();
 			Body.Controls.Clear();
 
 			IStatePanel usePanel = null;

@@ -16,6 +16,15 @@ namespace appupdater.statepanels
 			{
 				components.Dispose();
 			}
+			// Initialize subscribes to the controller's event and loads the logo and background.
+			if (disposing)
+			{
+				appupdatercore.controllers.ApplicationController.Instance.DownloadStatusChanged -= DownloadStatusChanged;
+				if (Logo.Image != null)
+					Logo.Image.Dispose();
+				if (DisplayPanel.BackgroundImage != null)
+					DisplayPanel.BackgroundImage.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

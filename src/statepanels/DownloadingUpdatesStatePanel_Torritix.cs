@@ -138,6 +138,9 @@ namespace appupdater.statepanels {
       if (disposing && (components != null)) {
         components.Dispose();
       }
+      if (disposing) {
+        ApplicationController.Instance.DownloadStatusChanged -= DownloadStatusChanged;
+      }
       base.Dispose(disposing);
     }
 

@@ -67,6 +67,10 @@ namespace appupdater.statepanels {
       if (disposing && (components != null)) {
         components.Dispose();
       }
+      // The logo was loaded from file by Initialize.
+      if (disposing && Logo.Image != null) {
+        Logo.Image.Dispose();
+      }
       base.Dispose(disposing);
     }
 

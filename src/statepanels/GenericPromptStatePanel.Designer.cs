@@ -12,6 +12,11 @@ namespace appupdater.statepanels
 			{
 				components.Dispose();
 			}
+			// The background image was loaded from file by Initialize.
+			if (disposing && TableScrollingHolder.BackgroundImage != null)
+			{
+				TableScrollingHolder.BackgroundImage.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

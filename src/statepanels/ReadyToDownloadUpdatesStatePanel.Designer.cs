@@ -15,6 +15,14 @@ namespace appupdater.statepanels
             {
                 this.components.Dispose();
             }
+            // The logo and the background image were loaded from file by Initialize.
+            if (disposing)
+            {
+                if (this.Logo.Image != null)
+                    this.Logo.Image.Dispose();
+                if (this.TableScrollingHolder.BackgroundImage != null)
+                    this.TableScrollingHolder.BackgroundImage.Dispose();
+            }
             base.Dispose(disposing);
         }
 

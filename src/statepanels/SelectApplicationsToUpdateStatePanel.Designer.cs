@@ -15,6 +15,14 @@ namespace appupdater.statepanels
 			{
 				components.Dispose();
 			}
+			// The logo and the background image were loaded from file by Initialize.
+			if (disposing)
+			{
+				if (Logo.Image != null)
+					Logo.Image.Dispose();
+				if (ApplicationsTable.BackgroundImage != null)
+					ApplicationsTable.BackgroundImage.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

@@ -151,9 +151,12 @@ namespace appupdater.statepanels {
                 components.Dispose();
             }
             // Only the italic font was created by this panel. The normal font belongs to the text
-            // box.
+            // box. The background image was loaded from file by Initialize.
             if (disposing) {
                 ItalicTextBoxFont.Dispose();
+                if (TableScrollingHolder.BackgroundImage != null) {
+                    TableScrollingHolder.BackgroundImage.Dispose();
+                }
             }
             base.Dispose(disposing);
         }

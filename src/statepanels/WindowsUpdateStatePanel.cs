@@ -88,6 +88,10 @@ namespace appupdater.statepanels {
       if (disposing && (components != null)) {
         components.Dispose();
       }
+      // The background image was loaded from file by Initialize.
+      if (disposing && TableScrollingHolder.BackgroundImage != null) {
+        TableScrollingHolder.BackgroundImage.Dispose();
+      }
       base.Dispose(disposing);
     }
 
