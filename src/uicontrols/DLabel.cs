@@ -4,10 +4,8 @@ namespace appupdater.uicontrols {
     using System.Windows.Forms;
     using System.Runtime.CompilerServices;
     using appupdatercommon;
-    using appupdatercore.interfaces;
     using appupdatercore.translucency;
     using appupdatercore.utility;
-    using System.Windows.Forms;
 
     /// <summary>
     /// Plain Label that only carries ITitleLabel and adds no behaviour.
