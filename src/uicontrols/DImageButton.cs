@@ -120,7 +120,6 @@ namespace appupdater.uicontrols {
 
         protected override void OnPaint(PaintEventArgs pe) {
             try {
-                Rectangle rc = this.ClientRectangle;
                 Graphics graphics = pe.Graphics;
 
                 Image image = null;
