@@ -23,7 +23,7 @@ namespace appupdater.statepanels {
       StatePanelViewOptions spvo = base.Initialize(mainForm, skin);
 
       // Optional skin; the bold prompt font is only applied when the skin is a TorritixSkin.
-      TorritixSkin dellskin = skin as TorritixSkin;
+      TorritixSkin torritixSkin = skin as TorritixSkin;
 
       spvo.ShowInfo = true;
       spvo.InfoText = P5PManager.Instance.Value("footer.url.text");
@@ -38,8 +38,8 @@ namespace appupdater.statepanels {
       SetupPromptLabel(PatchFilename, "");
       SetupPromptLabel(ByteStatus, "");
 
-      if (dellskin != null) {
-        Prompt.Font = dellskin.BoldUpFont;
+      if (torritixSkin != null) {
+        Prompt.Font = torritixSkin.BoldUpFont;
       }
 
       // Filename and byte counts share one row, so each is capped at half the panel width;
