@@ -56,9 +56,9 @@ namespace appupdater.statepanels {
 
       // The width is the client width from the prompt's left edge, minus that left edge again; the
       // height is unbounded so the text can wrap.
-      Size minSize = new Size(Skin.ComputeClientElementWidth(Prompt.Left) - Prompt.Left, int.MaxValue);
+      Size maxSize = new Size(Skin.ComputeClientElementWidth(Prompt.Left) - Prompt.Left, int.MaxValue);
 
-      SetupPromptLabel(Prompt, sb.ToString(), minSize);
+      SetupPromptLabel(Prompt, sb.ToString(), maxSize);
 
       // A fixed height of 150; AutoScroll on the holder scrolls a long list of failures.
       TableScrollingHolder.Height = 150;
