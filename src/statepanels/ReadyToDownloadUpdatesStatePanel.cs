@@ -114,9 +114,9 @@ namespace appupdater.statepanels
             if (!skin.AllowLearnMore)
                 return layout;
 
-            string furl = P5PManager.Instance.Value("url.learn.more");
+            string learnMoreText = P5PManager.Instance.Value("url.learn.more");
 
-            AddFormattedLinkLabelToTable(furl, layout, col++, ICON_ROW, build);
+            AddFormattedLinkLabelToTable(learnMoreText, layout, col++, ICON_ROW, build);
 
 
             return layout;
