@@ -83,11 +83,11 @@ namespace appupdater.statepanels
                             if (Properties.Settings.Default.MyCustomer.ToLowerInvariant() == "contoso" &&
                                 rule.ExecuteErrorCode == -39 && IsBizClientMachine(rule.XmlMessageIn))
                             {
-                                string busutl = P5PManager.Instance.Value("url.not.authorized.business");
+                                string businessUrl = P5PManager.Instance.Value("url.not.authorized.business");
                                 // The "{url}" placeholder in the localized message is filled with
                                 // the same address the fix link opens, so text and link stay
                                 // consistent.
-                                SetupRuleRow(ruleRow, P5PManager.Instance.Value("error.not.authorized.business").Replace("{url}", busutl), busutl);
+                                SetupRuleRow(ruleRow, P5PManager.Instance.Value("error.not.authorized.business").Replace("{url}", businessUrl), businessUrl);
                             }
                             else
                             {
