@@ -148,8 +148,8 @@ namespace appupdater
 
 			// Matched by interface name; CreateInstance needs a public parameterless constructor
 			// and throws otherwise.
-			Type exports		= skinType.GetInterface("ISkin");
-			if (null != exports)
+			Type skinInterface	= skinType.GetInterface("ISkin");
+			if (null != skinInterface)
 				return Activator.CreateInstance(skinType) as ISkin;
 
 			Logger.Instance.Error("P5I skin.class type doesn't implement ISkin: " + skinType.FullName);
