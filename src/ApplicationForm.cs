@@ -304,11 +304,11 @@ namespace appupdater
 		private void ShowTrayIconBaloon(string tip)
 		{
 			SetTrayIconTip(tip);
-			int timeoutIfParsingFailed;
+			int balloonTimeout;
 			// Timeout in milliseconds; a missing or non-numeric setting gives 30000.
-			if (!Int32.TryParse(P5IManager.Instance.Value("balloon.tip.timeout"), out timeoutIfParsingFailed))
-				timeoutIfParsingFailed = 30000;
-			_trayIcon.NotifyIcon.ShowBalloonTip(timeoutIfParsingFailed, GetTitle(), tip, ToolTipIcon.Info);
+			if (!Int32.TryParse(P5IManager.Instance.Value("balloon.tip.timeout"), out balloonTimeout))
+				balloonTimeout = 30000;
+			_trayIcon.NotifyIcon.ShowBalloonTip(balloonTimeout, GetTitle(), tip, ToolTipIcon.Info);
 		}
 		
 		private void SetTrayIconTip(string tip)
