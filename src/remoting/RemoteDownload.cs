@@ -52,7 +52,7 @@ namespace appupdater.remoting
 			{
 				Logger.Instance.Error("Download failure: " + MeldanixExitCode.IPCDownloadFailure);
 
-				return -25;
+				return (long)MeldanixExitCode.IPCDownloadFailure;
 			}
 			
 			SignatureVerifier sv = new SignatureVerifier();
@@ -63,7 +63,7 @@ namespace appupdater.remoting
 			{
 				Logger.Instance.Error("Signature failure, uuid = " + uuid);
 
-				return -26;
+				return (long)MeldanixExitCode.IPCSignatureFailure;
 			}
 
 
@@ -71,14 +71,14 @@ namespace appupdater.remoting
 
 			if (string.IsNullOrEmpty(zipPath))
 			{
-				return -27;
+				return (long)MeldanixExitCode.IPCFileSaveFailure;
 			}
 
 			// On unzip failure the archive stays on disk; it is only deleted after a successful
 			// unpack.
 			if(!ZipUtility.Unzip(zipPath,saveToFolderPath))
 			{
-				return -28;
+				return (long)MeldanixExitCode.IPCFileUnZipFailure;
 			}			
 
 			File.Delete(zipPath);
