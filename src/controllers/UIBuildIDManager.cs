@@ -139,7 +139,7 @@ namespace appupdater.controllers
             // Stops at the first build with a next build available; the rest are not checked.
             for (int i = 0; i < m_BuildIDsForDownload.Count; i++)
             {
-                UIBuildIDStatusData bd = ((UIBuildIDStatusData)m_BuildIDsForDownload[i]);
+                UIBuildIDStatusData bd = m_BuildIDsForDownload[i];
                 if (bd.IsNextBuildIDAvailable)
                 {
                     Logger.Instance.Info("Add Build ID: " + bd.BuildID);
@@ -158,7 +158,7 @@ namespace appupdater.controllers
             int count = m_BuildIDsForDownload.Count;
             for (int n = 0; n < count; n++)
             {
-                UIBuildIDStatusData bd = ((UIBuildIDStatusData)m_BuildIDsForDownload[n]);
+                UIBuildIDStatusData bd = m_BuildIDsForDownload[n];
 
                 if (!bd.IsNextBuildIDAvailable)
                 {

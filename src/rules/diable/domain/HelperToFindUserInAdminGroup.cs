@@ -124,7 +124,7 @@ namespace appupdater.rules.diable.domain
             {
                 // The default layout pads each entry as the native one: 8 bytes for 32-bit
                 // pointers, 16 for 64-bit.
-                _SID_AND_ATTRIBUTES _SaaS = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(new IntPtr((long)dwPointerSize), typeof(_SID_AND_ATTRIBUTES));
+                _SID_AND_ATTRIBUTES _SaaS = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(new IntPtr(dwPointerSize), typeof(_SID_AND_ATTRIBUTES));
 
                 //Is this one an admin... well lets see.
                 if (IsWellKnownSid(_SaaS.Sid, (int)WELL_KNOWN_SID_TYPE.WinBuiltinAdministratorsSid))
