@@ -207,9 +207,7 @@ namespace appupdater.controllers
                 return MeldanixExitCode.EmptyRuleMasterRecord;
             }
 
-            MeldanixExitCode exitCode = PatchManager.LoadRuleMasterFromstring(sRules, ref rm);
-
-            return exitCode;
+            return PatchManager.LoadRuleMasterFromstring(sRules, ref rm);
 
         }
         public Int32 IsDownloadAvailableUsingCmdLine(String buildID)
@@ -614,8 +612,7 @@ namespace appupdater.controllers
                 showMainUI = "true";
             }
 
-            UIBuildIDStatusData ret = new appupdatercore.models.BuildIdentifier(appName, buildID, appExeFilePath);
-            return ret;
+            return new appupdatercore.models.BuildIdentifier(appName, buildID, appExeFilePath);
         }
         public bool IsUrlAvailable
         {
@@ -640,8 +637,7 @@ namespace appupdater.controllers
 
                 // With no slash, index is -1 and the whole URL is returned.
                 int index = RemoteExeURL.LastIndexOf('/');
-                String str = RemoteExeURL.Substring((index + 1));
-                return str;
+                return RemoteExeURL.Substring(index + 1);
             }
         }
 
