@@ -29,11 +29,11 @@ namespace au_common
             IntPtr hModuleInstance = LoadLibrary(dllPath);
             if (hModuleInstance != IntPtr.Zero)
             {
-                IntPtr intPtr = GetProcAddress(hModuleInstance, functionName);
-                if (intPtr != IntPtr.Zero)
+                IntPtr procAddress = GetProcAddress(hModuleInstance, functionName);
+                if (procAddress != IntPtr.Zero)
                 {
                     // The export must match the delegate: one ANSI string buffer, no return value.
-                    IsRequirementMetInvoker method = (IsRequirementMetInvoker)Marshal.GetDelegateForFunctionPointer(intPtr, typeof(IsRequirementMetInvoker));
+                    IsRequirementMetInvoker method = (IsRequirementMetInvoker)Marshal.GetDelegateForFunctionPointer(procAddress, typeof(IsRequirementMetInvoker));
 
                     if (method != null)
                     {
