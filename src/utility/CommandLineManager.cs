@@ -5,6 +5,7 @@ using System.Text;
 using appupdater.controllers;
 using appupdater.utility;
 using appupdatercore.controllers;
+using au_common;
 
 namespace appupdatercore.utility
 {
@@ -52,7 +53,7 @@ namespace appupdatercore.utility
             if (!foundGiven)
             {
                 Logger.Instance.Error("The given command line option " + optionString + " is not in the specifications.");
-                ApplicationController.Instance.ExitApplication(-13);
+                ApplicationController.Instance.ExitApplication((int)MeldanixExitCode.InvalidCommandType);
             }
 
             return null;
@@ -112,7 +113,7 @@ namespace appupdatercore.utility
                     if (o == null)
                     {
                         Logger.Instance.Error("Command -" + shortOption + " is unsupported.");
-                        return -13;
+                        return (int)MeldanixExitCode.InvalidCommandType;
                     }
                     else
                     {
@@ -127,7 +128,7 @@ namespace appupdatercore.utility
                     if (lastOption == null || lastOption.ArgumentRequirement == CommandLineOption.ArgumentRequirements.NO_ARGUMENT)
                     {
                         Logger.Instance.Error("Last Option = " + lastOption + " doesn't exist");
-                        return -13;
+                        return (int)MeldanixExitCode.InvalidCommandType;
                     }
                     else
                     {
@@ -143,7 +144,7 @@ namespace appupdatercore.utility
                 if (o.ArgumentRequirement == CommandLineOption.ArgumentRequirements.ARGUMENT_REQUIRED && o.Argument == null)
                 {
                     Logger.Instance.Error("Option argument required = " + o.Argument + " doesn't exist");
-                    return -13;
+                    return (int)MeldanixExitCode.InvalidCommandType;
                 }
             }
 
@@ -158,7 +159,7 @@ namespace appupdatercore.utility
                         if (HasGivenOption(shortOption) == false)
                         {
                             Logger.Instance.Error("Command line option for required sub options = " + shortOption + " doesn't exist");
-                            return -13;
+                            return (int)MeldanixExitCode.InvalidCommandType;
                         }
                     }
                 }
@@ -173,7 +174,7 @@ namespace appupdatercore.utility
                         if (HasGivenOption(shortOption) == true)
                         {
                             Logger.Instance.Error("Command line option in incompatible options = " + shortOption + " doesn't exist");
-                            return -14;
+                            return (int)MeldanixExitCode.IncompatibleCommands;
                         }
                     }
                 }
