@@ -243,7 +243,7 @@ namespace appupdater.utility
             //If no "Start" then request retry
             bool bIsAllNotStarted = true;
             //If some "Damaged" then request retry
-            bool bIsAnyDamaged = true;
+            bool bIsNoneDamaged = true;
             DownloadLargeFile dlf;
             foreach (Chunk_Info ci in ad.file_chunk.chunks)
             {
@@ -261,15 +261,15 @@ namespace appupdater.utility
                     }
                     if (dlf.MyDownloadState == DownloadLargeFile.DownloadState.Damaged)
                     {
-                        if (bIsAnyDamaged)
+                        if (bIsNoneDamaged)
                         {
-                            bIsAnyDamaged = false; //we have found one that is damaged
+                            bIsNoneDamaged = false; //we have found one that is damaged
                         }
                     }
                 }
             }
             // retry when nothing has started and at least one download is damaged
-            if (bIsAllNotStarted && !bIsAnyDamaged)
+            if (bIsAllNotStarted && !bIsNoneDamaged)
             {
                 return true;
             }
