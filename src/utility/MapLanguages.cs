@@ -21,9 +21,9 @@ namespace appupdater.utility {
             // "" for an unknown language as well as for stripped English.
             String lang = "";
             Char[] splitToken = { '=' };
-            CultureInfo USCulture = CultureInfo.CurrentUICulture;
+            CultureInfo uiCulture = CultureInfo.CurrentUICulture;
             // Must have 4 digits after the '#' so we get leading zeroes 
-            String ourCulture = string.Format("0x{0:X4}", USCulture.LCID);
+            String ourCulture = string.Format("0x{0:X4}", uiCulture.LCID);
 
             using (TextReader tr = File.OpenText(Properties.Settings.Default.LangIDFileName)) {
 
