@@ -232,8 +232,7 @@ namespace appupdatercore.utility
                 parsedArgs = args;
             }
             DownloadController.Instance.IsCommandLineCheck = true;
-            int exitCode = InitializeArguments(parsedArgs);
-            return (exitCode);
+            return InitializeArguments(parsedArgs);
         }
         //EDriven works by having the setup engine call the updater with a long long up a huge arugment value 
         //(whereas before it called it with the build number only as a laucnh param)

@@ -80,7 +80,6 @@ namespace appupdater.utility
         {
             List<KeyValuePair<Chunk_Info, DownloadLargeFile>> listOfBadSignatures = new List<KeyValuePair<Chunk_Info, DownloadLargeFile>>();
 
-            SignatureVerifier sv = new SignatureVerifier();
             foreach (KeyValuePair<Chunk_Info, DownloadLargeFile> kvp in m_dictDownloads)
             {
                 // Every tracked download is checked, and failing chunks are marked invalid as well

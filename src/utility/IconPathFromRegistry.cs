@@ -28,8 +28,6 @@ namespace appupdater.utility
         {
             get
             {
-                string programname = "";
-
                 string prog_root = NativeMethods.GetHKLMRegistryValue(@"SOFTWARE\PelviMex\PelviMex for Windows", "ProgRoot");
                 string prog_exe = NativeMethods.GetHKLMRegistryValue(@"SOFTWARE\PelviMex\PelviMex for Windows", "ProgExe");
 
@@ -38,9 +36,7 @@ namespace appupdater.utility
                     return "";
                 }
 
-                programname = prog_root + prog_exe;
-
-                return programname;
+                return prog_root + prog_exe;
             }
         }
     }
