@@ -159,14 +159,14 @@ namespace appupdatercore.utility
         private static Object syncRoot = new Object();
 
         /// <summary>
-        /// Double-checked locking on a volatile field, so the log level is read and the file opened
-        /// only once.
-        /// </summary>
-        /// <summary>
         /// Names the log file; set before the first Instance call.
         /// </summary>
         public static string LogName { get; set; } = "appupdater";
 
+        /// <summary>
+        /// Double-checked locking on a volatile field, so the log level is read and the file opened
+        /// only once.
+        /// </summary>
         public static Logger Instance
         {
             get
