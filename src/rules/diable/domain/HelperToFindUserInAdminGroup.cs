@@ -118,13 +118,13 @@ namespace appupdater.rules.diable.domain
             int cnt = Marshal.ReadInt32(token_args);
 
             //So here we move over the count, which is padded to pointer size.
-            long dwPointerSize = (long)token_args + IntPtr.Size;
+            long entryAddress = (long)token_args + IntPtr.Size;
             //and we load the structure.
             for (int i = 0; i < cnt; i++)
             {
                 // The default layout pads each entry as the native one: 8 bytes for 32-bit
                 // pointers, 16 for 64-bit.
-                _SID_AND_ATTRIBUTES _SaaS = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(new IntPtr(dwPointerSize), typeof(_SID_AND_ATTRIBUTES));
+                _SID_AND_ATTRIBUTES _SaaS = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(new IntPtr(entryAddress), typeof(_SID_AND_ATTRIBUTES));
 
                 //Is this one an admin... well lets see.
                 if (IsWellKnownSid(_SaaS.Sid, (int)WELL_KNOWN_SID_TYPE.WinBuiltinAdministratorsSid))
@@ -134,7 +134,7 @@ namespace appupdater.rules.diable.domain
                 }
 
                 //Next, but of our pointer.
-                dwPointerSize = dwPointerSize + Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
+                entryAddress = entryAddress + Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
             }
 
             //Free the memory we used.
